@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public class BannerPublicidadNoticias {
+	
+	public ImagenCacheable imagen;
+	
+	public string enlace;
+}

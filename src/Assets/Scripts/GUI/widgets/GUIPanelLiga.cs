@@ -1,0 +1,22 @@
+using UnityEngine;
+using ComunRed;
+using Retos;
+using Config;
+
+public abstract class PanelLiga : MonoBehaviour
+{
+	protected GUILigas Controlador;
+	protected Liga ligaActual;
+
+	public abstract void Actualizar();
+
+	public virtual void Asignar(Liga liga, GUILigas ctrl)
+	{
+		ligaActual = liga;
+		Controlador = ctrl;
+	}
+
+	public virtual void OnJugar() { }
+
+	public abstract void ConfigurarBotonJugar(BotonJugarLiga btnJugar);
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+    public class GUITiendaPotenciadores :GUIEstadoBase
+    {
+        public override void BeginState()
+        {
+            base.BeginState();
+        }
+    }

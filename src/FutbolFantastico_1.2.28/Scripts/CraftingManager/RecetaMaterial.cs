@@ -1,0 +1,6 @@
+/// <summary>
+/// Clase que describe una receta para fabricar un material
+/// </summary>
+public class RecetaMaterial : Receta
+{
+}

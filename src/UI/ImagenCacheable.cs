@@ -1,0 +1,6 @@
+public class ImagenCacheable {
+
+    public string ruta;
+    public int version;
+
+}
