@@ -1,7 +1,7 @@
 using System;
 using System.Collections;
 using UnityEngine;
-using Retos;
+using static Retos;
 
 
 public class GUIMenuRival : GUIEstadoBase

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
-using Torneos;
-using FTBROUGE;
+using static Torneos;
 
 
 public class GUIPremiosTorneo : GUIEstadoBase

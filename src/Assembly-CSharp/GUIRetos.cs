@@ -1,10 +1,9 @@
 using System;
 using System.Collections;
 using System.Runtime.InteropServices;
-using Retos;
-using Torneos;
+using static Retos;
+using static Torneos;
 using UnityEngine;
-using FTBROUGE;
 using System.Collections.Generic;
 
 

@@ -301,7 +301,7 @@ public class AdManager : MonoSingleton<AdManager>
 	/// <param name="provider">The provider of the space to fetch</param> 
     /// <param name="timestamp">Unix timestamp for queued ads</param>
     /// <param name="delay">Delay to apply</param>
-    public void FetchAndShow(string code, string category, string provider, int timestamp, int delay)
+    public void FetchAndShow(string code, string category, string provider = "", int timestamp = 0, int delay = 0)
 	{
         FetchAd(code, category, provider, true, timestamp, delay);
 	}

@@ -1,6 +1,6 @@
 using UnityEngine;
 using System.Collections;
-using Retos;
+using static Retos;
 using JsonFx.Json;
 
 public class UtilidadesRedLigas {

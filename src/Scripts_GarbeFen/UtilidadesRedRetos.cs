@@ -1,7 +1,7 @@
 using UnityEngine;
 using System.Collections;
 using System.Security.Cryptography;
-using Retos;
+using static Retos;
 using JsonFx.Json;
 
 public class UtilidadesRedRetos {

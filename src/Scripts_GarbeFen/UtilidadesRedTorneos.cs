@@ -1,6 +1,6 @@
 using UnityEngine;
 using System.Collections;
-using Torneos;
+using static Torneos;
 
 public class UtilidadesRedTorneos {
     

@@ -10,7 +10,8 @@ public class PRINOTRATwitterManager : MonoSingleton<PRINOTRATwitterManager>
 		AUTHENTICATING,
 		READY,
 		FAILED,
-		LOGGED_OFF
+		LOGGED_OFF,
+		NONE = AUTHENTICATING
 	}
 	
 	public delegate void TweetCallback(bool sucess);

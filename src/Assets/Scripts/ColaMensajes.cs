@@ -313,7 +313,7 @@ public class ColaMensajes {
 		MensajesPendientes.Enqueue (MensajeGUIObtencion.CrearMensajeObtencionesFans(elemento, premio));
 	}
 
-	public static void EncolarMensajeObtencionesMisiones(Mision miss, MensajeGUI.CallBackMensajeConfirmacion cb, bool recibida){
+	public static void EncolarMensajeObtencionesMisiones(Mision miss, MensajeGUI.CallBackMensajeConfirmacion cb = null, bool recibida = true){
 		MensajesPendientesMisiones.Enqueue (MensajeGUIObtencion.CrearMensajeObtencionesMisiones(miss, cb, recibida));
 	}
 

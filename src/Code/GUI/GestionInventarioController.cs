@@ -1,7 +1,5 @@
 using System.Collections.Generic;
 using UnityEngine;
-using Prinotra.Api.Message;
-using Prinotra.Api.Game;
 using JsonFx.Json;
 
 public class GestionInventarioController : GUIInventarioInterface {

@@ -1,6 +1,5 @@
 using System.Collections;
 using UnityEngine;
-using GameResources;
 using P31.ExtensionMethods;
 
 

@@ -1,5 +1,5 @@
 using JsonFx.Json;
-using Liga;
+using static Liga;
 using System;
 using System.Collections;
 using System.Collections.Generic;

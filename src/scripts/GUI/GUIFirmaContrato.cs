@@ -1,4 +1,4 @@
-using Liga;
+using static Liga;
 using System;
 using System.Collections;
 using UnityEngine;

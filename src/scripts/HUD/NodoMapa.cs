@@ -3,10 +3,8 @@ using System.Collections.Generic;
 
 using UnityEngine;
 
-using GameResources;
 using JsonFx.Json;
 using P31.ExtensionMethods;
-using ProyectQ.Animations;
 
 /// <summary>
 /// 

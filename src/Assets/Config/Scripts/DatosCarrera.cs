@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
-using Config;
+using static Config;
 
 //Clase donde se guarda la informacion del pais de la carrera
 public class DatosPaisCarrera {

@@ -1,5 +1,5 @@
 using PRINOTRA;
-using Retos;
+using static Retos;
 public class Fan {
 
 	public string nombre;

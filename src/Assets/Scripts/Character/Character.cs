@@ -930,7 +930,7 @@ public class Character : MonoBehaviour
         }
     }
 
-    public void PlayAnimation(string anim, bool loop, float cross_time, float animationSpeedup, bool random_start)
+    public void PlayAnimation(string anim, bool loop, float cross_time, float animationSpeedup = 1f, bool random_start = false)
     {
         if (_characterAnimation != null)
         {

@@ -12,7 +12,8 @@ public class RetosPlayer : MonoBehaviour {
 		VISIT_DERECHA,
 		VISIT,
 		VISIT_IZQUIERDA,
-		TOTAL_ANCLAS
+		TOTAL_ANCLAS,
+		NONE = -1
 	}
 	
 	public float DefaultCameraFOV = 45;

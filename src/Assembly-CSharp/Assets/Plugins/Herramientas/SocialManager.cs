@@ -17,6 +17,7 @@ public class SocialManager : MonoSingleton<SocialManager>
 		AUTHENTICATING,
 		LOGGED_IN,
 		LOGIN_FAILED,
+		UNAUTHENTICATED = LOGGED_OFF,
 	}
 
 		

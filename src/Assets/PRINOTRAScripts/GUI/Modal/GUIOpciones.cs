@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using PRINOTRAAssets.Utils;
 
 public class DatosAyuda
 {

@@ -1,7 +1,7 @@
 using UnityEngine;
-using ComunRed;
-using Retos;
-using Config;
+using static ComunRed;
+using static Retos;
+using static Config;
 
 public abstract class PanelLiga : MonoBehaviour
 {

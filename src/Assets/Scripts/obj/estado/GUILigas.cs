@@ -1,12 +1,12 @@
-using ComunRed;
+using static ComunRed;
 using PRINOTRA;
 using JsonFx.Json;
-using Retos;
+using static Retos;
 using System;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using Config;
+using static Config;
 
 [Serializable]
 	public class BotonJugarLiga

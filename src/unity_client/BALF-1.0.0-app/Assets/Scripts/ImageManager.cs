@@ -87,7 +87,7 @@ public class ImageManager : MonoBehaviour
 		File.Delete (GetPath (name, version));	// Delete in phone memory
 	}
 
-	public string GetPath(string name, int version)
+	public string GetPath(string name, int version = 0)
 	{
 		return _cachePath + name + "_"+ version;
 	}
@@ -110,7 +110,7 @@ public class ImageManager : MonoBehaviour
 		return tex;
 	}		
 
-	public byte[] GetBytes(string name, int version)			// Get bytes from a entry
+	public byte[] GetBytes(string name, int version = 0)			// Get bytes from a entry
 	{
 		string path = GetPath (name, version);
 

@@ -1,0 +1,9 @@
+public enum EPantallasResultadoTrabajo {
+	EsperaInicial,
+	FinTrabajo,
+	Recompensas,
+	SubidaNivel,
+	MejorasPersonaje,
+	DesbloqueoCiudad,
+	DesbloqueoPais
+}

@@ -1,0 +1,5 @@
+public enum ETipoResultadoTrabajo {
+	RealizadoTrabajo,
+	JugadoPartidoFinal,
+	DesbloqueadoPais
+}

@@ -1,0 +1,5 @@
+public enum EEstadoDuracion {
+	Perfecto,
+	Deteriorado,
+	Roto
+}

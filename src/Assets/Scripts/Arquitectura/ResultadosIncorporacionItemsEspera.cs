@@ -1,0 +1,5 @@
+public enum ResultadosIncorporacionItemsEspera {
+	TodosCupieron,
+	AlgunosCupieron,
+	NoCupoNinguno
+}

@@ -1,0 +1,9 @@
+public enum EPantallasExtraFinalReto {
+	SubidaNivel,
+	MejorasPersonaje,
+	DesbloqueoCiudad,
+	DesbloqueoPais,
+	CompletadaCiudad,
+	ActualizacionTorneo,
+	CierrePrematuro
+}

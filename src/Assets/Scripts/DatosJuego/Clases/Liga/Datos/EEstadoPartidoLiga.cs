@@ -1,0 +1,5 @@
+public enum EEstadoPartidoLiga {
+    SinComenzar,
+    EnJuego,
+    Finalizado
+}

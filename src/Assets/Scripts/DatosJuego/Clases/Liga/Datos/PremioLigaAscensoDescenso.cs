@@ -1,0 +1,7 @@
+// En minusculas: el servidor los envia por nombre
+public enum PremioLigaAscensoDescenso {
+    nada,
+    ascenso1,
+    ascenso2,
+    descenso
+}

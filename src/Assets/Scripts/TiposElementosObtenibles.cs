@@ -1,0 +1,12 @@
+public enum TiposElementosObtenibles {
+	Item,
+	EsquemaCrafting,
+	MaterialIndividual,
+	ItemCashVender,
+	VariosMateriales,
+	PremioPorFans,
+	MisionRecibida,
+	MisionCompletada,
+	MisionPerdida,
+	Otros
+}

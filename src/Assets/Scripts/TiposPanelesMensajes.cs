@@ -1,0 +1,11 @@
+public enum TiposPanelesMensajes {
+	Confirmacion,
+	Obtenciones,
+	Selector,
+	Inventario,
+	Tienda,
+	TiendaDinero,
+	TiendaEscudos,
+	EscudosGratis,
+	Tutorial
+}

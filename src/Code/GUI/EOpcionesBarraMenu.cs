@@ -1,0 +1,9 @@
+public enum EOpcionesBarraMenu {
+	Home,
+	Carrera,
+	Retos,
+	Crafting,
+	Propiedades,
+	Tienda,
+	Opciones
+}

@@ -1,0 +1,5 @@
+public enum EOpcionesBarraRecursos {
+	Dinero,
+	Escudos,
+	Energia
+}

@@ -1,0 +1,6 @@
+public enum ECapitalizacionCadena {
+	PrimeraMayuscula,
+	TodoMayusculas,
+	TodoMinusculas,
+	TalCual
+}
