@@ -76,7 +76,7 @@ namespace Juego
 				if (m == null || m.GetParameters().Length != 1) continue;
 				Type t = m.GetParameters()[0].ParameterType;
 				object valor = arg.StartsWith("@") ? Escenas.Referencia(Buscar(arg.Substring(1)), t)
-					: t.IsEnum ? Enum.Parse(t, arg) : Convert.ChangeType(arg, t);
+					: t.IsEnum ? Enum.Parse(t, arg) : t == typeof(object) && int.TryParse(arg, out int n) ? n : Convert.ChangeType(arg, t);
 				go.SendMessage(metodo, valor);
 				return "";
 			}

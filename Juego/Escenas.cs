@@ -13,9 +13,11 @@ namespace Juego
 	//   { "objetos": [ { "ruta": "A/B", "tag": "...", "activo": false, "prefab": true,
 	//                    "componentes": { "Tipo": { "campo": valor, ... } } } ],
 	//     "recursos": { "ruta/de/Resources": "@RutaDelObjeto" }, "incluir": [ "comun" ] }
-	// "incluir" antepone los objetos de otros ficheros de la carpeta (las partes comunes a varias escenas).
+	// "incluir" añade los objetos de otros ficheros de la carpeta (partes comunes o partes de una escena grande);
+	// los padres se crean antes que sus hijos, vengan del fichero que vengan.
 	// Un valor "@ruta" es una referencia a un objeto de la escena (o a su componente del tipo del campo);
-	// un objeto JSON crea una instancia de la clase del campo. Lo que queda a null lo rellena Engine.FillSceneFields.
+	// un objeto JSON crea una instancia de la clase del campo. Lo que queda a null lo rellena Engine.FillSceneFields,
+	// salvo un null escrito en la tabla (un campo sin asignar en la escena de Unity).
 	public static class Escenas
 	{
 		public static string Carpeta = Path.Combine(AppContext.BaseDirectory, "escenas");
@@ -35,6 +37,7 @@ namespace Juego
 				foreach (JToken parte in escena["incluir"])
 					entradas.AddRange(JObject.Parse(File.ReadAllText(Path.Combine(Carpeta, parte + ".json")))["objetos"].Cast<JObject>());
 			entradas.AddRange(escena["objetos"].Cast<JObject>());
+			entradas = entradas.OrderBy(e => ((string)e["ruta"]).Count(c => c == '/')).ToList();
 
 			foreach (JObject e in entradas)
 			{
@@ -66,8 +69,10 @@ namespace Juego
 				Engine.FillSceneFields(raiz);
 				if (e["prefab"] != null && (bool)e["prefab"]) Engine.MakePrefab(raiz);
 			}
+			foreach (var n in nulos) n.Item2.SetValue(n.Item1, null);
+			nulos.Clear();
 			foreach (JObject e in entradas.Where(x => !((string)x["ruta"]).Contains("/")))
-				if (e["prefab"] == null && (e["activo"] == null || (bool)e["activo"]))
+				if (e["activo"] == null || (bool)e["activo"])
 					objetos[(string)e["ruta"]].SetActive(true);
 		}
 
@@ -81,6 +86,8 @@ namespace Juego
 			throw new ArgumentException("tipo desconocido: " + nombre);
 		}
 
+		static List<(object, FieldInfo)> nulos = new List<(object, FieldInfo)>();
+
 		static void Rellenar(object destino, JObject valores, Dictionary<string, GameObject> objetos)
 		{
 			foreach (JProperty p in valores.Properties())
@@ -89,6 +96,7 @@ namespace Juego
 				for (Type t = destino.GetType(); f == null && t != null; t = t.BaseType)
 					f = t.GetField(p.Name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
 				if (f == null) throw new ArgumentException(destino.GetType().Name + " no tiene el campo " + p.Name);
+				if (p.Value.Type == JTokenType.Null) nulos.Add((destino, f));
 				f.SetValue(destino, Valor(p.Value, f.FieldType, objetos));
 			}
 		}

@@ -11,6 +11,7 @@ public class UIGrid : MonoBehaviour
 	public int maxPerLine;
 	public float cellWidth = 200f;
 	public float cellHeight = 200f;
+	public bool sorted;
 	public bool repositionNow;
 
 	bool mStarted;
@@ -22,12 +23,13 @@ public class UIGrid : MonoBehaviour
 		if (repositionNow) { repositionNow = false; Reposition(); }
 	}
 
-	// Active children, sorted by name, one cell each.
+	// Active children in order (by name when sorted), one cell each.
 	public void Reposition ()
 	{
 		if (!mStarted) { repositionNow = true; return; }
 		int x = 0, y = 0;
-		foreach (Transform t in NGUITools.ActiveChildren(transform).OrderBy(c => c.name, System.StringComparer.Ordinal))
+		var hijos = NGUITools.ActiveChildren(transform);
+		foreach (Transform t in sorted ? hijos.OrderBy(c => c.name, System.StringComparer.Ordinal).ToList() : hijos)
 		{
 			float depth = t.localPosition.z;
 			t.localPosition = (arrangement == Arrangement.Horizontal)

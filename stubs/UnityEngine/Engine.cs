@@ -355,6 +355,11 @@ namespace UnityEngine
 					var nl = (IList)Activator.CreateInstance(v.GetType());
 					foreach (var x in l) nl.Add(Map(x, map));
 					return nl;
+				// a [Serializable] plain class is serialized by value: each copy gets its own, pointing into the copy
+				case object p when !(p is string) && p.GetType().IsClass && p.GetType().IsDefined(typeof(SerializableAttribute), false) && !StandIn(p.GetType()):
+					var q = typeof(object).GetMethod("MemberwiseClone", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(p, null);
+					foreach (var f in SerializedFields(p.GetType(), typeof(object))) f.SetValue(q, Map(f.GetValue(p), map));
+					return q;
 				default: return v;
 			}
 		}
@@ -400,7 +405,7 @@ namespace UnityEngine
 				else if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>)) f.SetValue(c, Activator.CreateInstance(ft));
 				else if (typeof(Component).IsAssignableFrom(ft) && !StandIn(ft) && scene.Count(ft.IsInstanceOfType) == 1)
 					f.SetValue(c, scene.First(ft.IsInstanceOfType));
-				else if (depth < 4 && (ft == typeof(GameObject) || typeof(Component).IsAssignableFrom(ft) && !ft.IsAbstract && ft != typeof(MonoBehaviour) && ft != typeof(Behaviour) && !path.Contains(ft)))
+				else if (depth < 4 && (ft == typeof(GameObject) || typeof(Component).IsAssignableFrom(ft) && (!ft.IsAbstract || Descendant(where, f.Name)?.GetComponent(ft) != null) && ft != typeof(MonoBehaviour) && ft != typeof(Behaviour) && !path.Contains(ft)))
 				{
 					// a child of that name that the host's table already made is the one the field points at
 					var found = Descendant(where, f.Name);

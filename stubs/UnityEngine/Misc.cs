@@ -157,8 +157,29 @@ namespace UnityEngine
 
 	public static class Physics
 	{
-		public static bool Raycast(Ray ray, out RaycastHit hitInfo) { hitInfo = default; return false; }
-		public static bool Raycast(Ray ray, out RaycastHit hitInfo, float distance, int layerMask) { hitInfo = default; return false; }
+		public static bool Raycast(Ray ray, out RaycastHit hitInfo) => Raycast(ray, out hitInfo, float.PositiveInfinity, -1);
+		// the nearest BoxCollider in the scene that the ray crosses (a box along the axes, size scaled by localScale); layers are ignored
+		public static bool Raycast(Ray ray, out RaycastHit hitInfo, float distance, int layerMask)
+		{
+			hitInfo = default;
+			float best = distance;
+			Vector3 o = ray.origin, d = ray.direction;
+			foreach (BoxCollider box in Object.FindObjectsOfType(typeof(BoxCollider)))
+			{
+				Vector3 c = box.transform.position, h = Vector3.Scale(box.size, box.transform.localScale) * 0.5f;
+				float t0 = 0, t1 = best;
+				for (int i = 0; i < 3 && t0 <= t1; i++)
+				{
+					float oi = i == 0 ? o.x : i == 1 ? o.y : o.z, di = i == 0 ? d.x : i == 1 ? d.y : d.z;
+					float lo = (i == 0 ? c.x - h.x : i == 1 ? c.y - h.y : c.z - h.z) - oi, hi = lo + 2 * (i == 0 ? h.x : i == 1 ? h.y : h.z);
+					if (di == 0) { if (lo > 0 || hi < 0) t0 = float.PositiveInfinity; continue; }
+					float a = lo / di, b = hi / di;
+					t0 = Math.Max(t0, Math.Min(a, b)); t1 = Math.Min(t1, Math.Max(a, b));
+				}
+				if (t0 <= t1 && t0 < best) { best = t0; hitInfo = new RaycastHit { distance = t0, point = ray.GetPoint(t0) }; }
+			}
+			return best < distance;
+		}
 	}
 
 	public static class Handheld { public static void ClearShaderCache() { } }

@@ -7,6 +7,6 @@ public enum TiposElementosObtenibles {
 	PremioPorFans,
 	MisionRecibida,
 	MisionCompletada,
-	MisionPerdida,
+	MisionPerdida = MisionCompletada,
 	Otros
 }

@@ -406,9 +406,9 @@ using UnityEngine;
         public void ActualizarNombre()
         {
             string preparado = _nombreJugador;
-            if(_nombreJugador.Length>MaxCaracteresDorsal)
+            if(_nombreJugador.Length>MaxCaracteresNombre)
             {
-                preparado = _nombreJugador.Substring(0, MaxCaracteresDorsal);
+                preparado = _nombreJugador.Substring(0, MaxCaracteresNombre);
             }
             
             LabelNombreJugadorInput.text = preparado.ToUpper();

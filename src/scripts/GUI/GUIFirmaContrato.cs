@@ -74,6 +74,8 @@ public class GUIFirmaContrato : GUIEstadoBase
                 {
                     ColaMensajes.EncolarMensajeBasicoServer(error);
                     NGUITools.SetActive(BotonFirmar, true);
+                    StopCoroutine("AnimacionFirma");
+                    _waitTimeout = 0f;
                 }
             }
 

@@ -53,7 +53,7 @@ public class GUIResultadosTrabajo : GUIEstadoBase {
 		// check ad
 		MonoSingleton<AdManager>.Instance.CheckAndShow("level_up");
 		
-		if(tipoResultado == ETipoResultadoTrabajo.JugadoPartidoFinal)
+		if(tipoResultado == ETipoResultadoTrabajo.RealizadoTrabajo)
 			DatosJugador.RealizarTrabajo(trabajoActual);
 		
 		if(tipoResultado == ETipoResultadoTrabajo.DesbloqueadoPais)
@@ -78,7 +78,7 @@ public class GUIResultadosTrabajo : GUIEstadoBase {
 	
 	public void Init()
 	{
-		if(tipoResultado == ETipoResultadoTrabajo.JugadoPartidoFinal)
+		if(tipoResultado == ETipoResultadoTrabajo.RealizadoTrabajo)
 		{
 			_resultados = DatosJugador.Jugador.carrera.ultimaResolucion;			
 			
@@ -134,7 +134,7 @@ public class GUIResultadosTrabajo : GUIEstadoBase {
 		case EPantallasResultadoTrabajo.EsperaInicial:						
 			Init();
 			
-			if(DatosJugador.Jugador.carrera.ultimaResolucion == null)
+			if(DatosJugador.Jugador.carrera.ultimaResolucion == null && tipoResultado != ETipoResultadoTrabajo.DesbloqueadoPais)
 				return;
 			
 			if(tipoResultado == ETipoResultadoTrabajo.DesbloqueadoPais)

@@ -1,0 +1,136 @@
+using System;
+using System.IO;
+using Xunit;
+
+namespace Pruebas
+{
+	// Los trabajos de Home, parte 1 (escenas/Home.json): casa, barras, bonus diario, noticias, correo, misiones.
+	public class HomeTests
+	{
+		const string Login = "frames 5\nenviar StateManager/GUILoginSelect OnPRINOTRALogin\nframes 5\n"
+			+ "escribir StateManager/GUILoginPRINOTRA/PanelGUI/ContenedorLogin/Usuario jugador\n"
+			+ "escribir StateManager/GUILoginPRINOTRA/PanelGUI/ContenedorLogin/Password x\n"
+			+ "enviar StateManager/GUILoginPRINOTRA OnLogin\nframes 20";
+		// la primera vez en la casa salen las noticias; al cerrarlas se ve la casa
+		const string Casa = Login + "\nenviar StateManager/GUINews OnCerrar\nframes 40";
+		const string Mail = "StateManager/GUIMail/PanelGUI/";
+
+		[Fact]
+		public void LaCasaMuestraRecursosCorreoYMisionesYLaBarraLlevaALasSecciones()
+		{
+			using (var p = new Partida())
+			{
+				p.Ejecutar(Casa);
+				string v = p.Ver();
+				Assert.Contains("BarraRecursos/ValorDinero \"1,000\"", v);
+				Assert.Contains("BarraRecursos/ValorNivel \"NIVEL 1\"", v);
+				Assert.Contains("efMail/Burbuja/Numero \"2\"", v);
+
+				// la tercera vez en la casa pide home/peticionesIniciales: la misión que no conocía es nueva
+				p.Ejecutar("enviar StateManager/GUIPrincipal OnMisiones\nframes 5\nenviar StateManager/GUIMisiones OnCerrar\nframes 100");
+				Assert.Contains("btnMisionesNuevas/Numero \"1\"", p.Ver());
+				p.Ejecutar("enviar StateManager/GUIPrincipal OnMisionesNuevas\nframes 5");
+				Assert.Contains("MensajeObtencion/widgets/lbTitulo \"Juega un reto\"", p.Ver());
+
+				p.Ejecutar("enviar BarraMenu/btnRetos OnClick\nframes 10");
+				Assert.Equal("Retos", StateManager.loadedLevelName);
+			}
+		}
+
+		[Fact]
+		public void ElBonusDiarioMuestraLosDiasYRecogeElDeHoy()
+		{
+			string login = File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "respuestas/registro/setLogin.json"));
+			using (var p = new Partida(Partida.Respuestas(("registro/setLogin", login.Replace("\"siguientebonus\": 86400", "\"siguientebonus\": 0")))))
+			{
+				p.Ejecutar(Login);
+				Assert.Contains(p.Peticiones, x => x["task"] == "getDailyBonus");
+				Assert.Contains("GUIDailyBonus/Panel/Dia2 \"200 créditos\"", p.Ver());
+				p.Ejecutar("enviar StateManager/GUIDailyBonus OnRecoger\nframes 40");
+				Assert.Contains("widgetsPremioHoy/lbNombre \"1 escudo\"", p.Ver());
+				Assert.Contains("BarraRecursos/ValorEscudos \"11\"", p.Ver());
+				p.Ejecutar("enviar StateManager/GUIDailyBonus OnCerrar\nframes 10");
+				Assert.Equal("GUINews", StateManager.Instance.currentState);
+			}
+		}
+
+		[Fact]
+		public void LasNoticiasSeListanYUnaLlevaASuSeccion()
+		{
+			using (var p = new Partida())
+			{
+				p.Ejecutar(Login);
+				Assert.Contains("GUINews/PanelGUI/Noticia2/Titulo \"Síguenos\"", p.Ver());
+				p.Ejecutar("enviar StateManager/GUINews/PanelGUI/Noticia1 OnClick\nframes 10");
+				Assert.Equal("Retos", StateManager.loadedLevelName);
+			}
+		}
+
+		[Fact]
+		public void SinNoticiasSaleElAvisoYSeVuelveALaCasa()
+		{
+			using (var p = new Partida(Partida.Respuestas(("noticias/getNoticias", "{ \"estado\": 0, \"datos\": { \"listado\": [] } }"))))
+			{
+				p.Ejecutar(Login);
+				Assert.Contains("MensajeBasico/widgetsMensajes/lbMensaje \"Hoy no hay noticias\"", p.Ver());
+				Assert.Equal("GUIPrincipal", StateManager.Instance.currentState);
+			}
+		}
+
+		[Fact]
+		public void ElCorreoFiltraAbreBorraYLlevaALaSeccionDelMensaje()
+		{
+			using (var p = new Partida())
+			{
+				p.Ejecutar(Casa + "\nenviar StateManager/GUIPrincipal OnMail\nframes 5\nenviar StateManager/GUIMail OnFiltrarRetos\nframes 5");
+				Assert.Contains(Mail + "ListadoMails/3/lbTitulo \"Te han retado\"", p.Ver());
+				Assert.DoesNotContain(Mail + "ListadoMails/1", p.Ver());
+
+				p.Ejecutar($"enviar {Mail}ListadoMails/3 OnClick\nframes 10\nenviar Root_FullScreen/MensajeObtencion OnCancelar\nframes 10");
+				Assert.Equal("3", p.Peticion("mensajes", "setLeido")["id"]);
+				Assert.Contains(Mail + "Carta/Cuerpo \"Un rival quiere jugar contra ti.\"", p.Ver());
+				p.Ejecutar("enviar StateManager/GUIMail OnIntentoBorrarMensaje\nframes 5\nenviar Root_FullScreen/MensajeBasico OnAceptar\nframes 10");
+				Assert.Equal("3", p.Peticion("mensajes", "setDelMensaje")["id"]);
+				Assert.Contains(Mail + "lbSinMensajes \"No tienes mensajes\"", p.Ver());
+
+				p.Ejecutar($"enviar StateManager/GUIMail OnFiltrarTodos\nframes 5\nenviar {Mail}ListadoMails/1 OnClick\nframes 5\nenviar StateManager/GUIMail OnIrA\nframes 10");
+				Assert.Equal("Retos", StateManager.loadedLevelName);
+			}
+		}
+
+		[Fact]
+		public void BorrarTodosLosRetosLoPideAlServidorYSiFallaSeAvisaYNoSeBorraNada()
+		{
+			string r = Partida.Respuestas(("mensajes/setBorrarTodos", "{ \"estado\": 0, \"error\": { \"codigo\": 2, \"titulo\": \"Correo\", \"mensaje\": \"No se pudo borrar\" } }"));
+			using (var p = new Partida(r))
+			{
+				p.Ejecutar(Casa + "\nenviar StateManager/GUIPrincipal OnMail\nframes 5\nenviar StateManager/GUIMail OnFiltrarRetos\nframes 5");
+				p.Ejecutar("enviar StateManager/GUIMail OnIntentoBorrarTodos\nframes 5\nenviar Root_FullScreen/MensajeBasico OnAceptar\nframes 10");
+				Assert.Equal("2", p.Peticion("mensajes", "setBorrarTodos")["categoria"]);
+				Assert.Contains("MensajeBasico/widgetsMensajes/lbMensaje \"No se pudo borrar\"", p.Ver());
+				Assert.Contains(Mail + "ListadoMails/3", p.Ver());
+			}
+		}
+
+		[Fact]
+		public void LasMisionesSeListanYLaCompletadaSaleComoAvisoConSuRecompensa()
+		{
+			using (var p = new Partida())
+			{
+				p.Ejecutar(Casa + "\nenviar StateManager/GUIPrincipal OnMisiones\nframes 5");
+				Assert.Contains("GUIMisiones/PanelGUI/tbListado/11/widgets/lbTitulo \"Lee tu correo\"", p.Ver());
+
+				// leer un mensaje completa la misión: el servidor lo avisa y el juego pide cuáles
+				p.Ejecutar($"enviar StateManager/GUIMisiones OnCerrar\nframes 5\nenviar StateManager/GUIPrincipal OnMail\nframes 5\nenviar {Mail}ListadoMails/1 OnClick\nframes 40");
+				Assert.Contains(p.Peticiones, x => x["task"] == "getEstadoMision");
+				string v = p.Ver();
+				Assert.Contains("MensajeObtencion/widgets/lbTitulo \"Lee tu correo\"", v);
+				Assert.Contains("widgetsRecompensas/lbCreditos \"+100\"", v);
+				Assert.Contains("BarraRecursos/ValorDinero \"1,100\"", v);
+
+				p.Ejecutar("enviar Root_FullScreen/MensajeObtencion OnCancelar\nframes 10\nenviar StateManager/GUIMail OnCerrar\nframes 5\nenviar StateManager/GUIPrincipal OnMisiones\nframes 5");
+				Assert.Contains("GUIMisiones/PanelGUI/lbNingunElemento \"No tienes misiones\"", p.Ver());
+			}
+		}
+	}
+}

@@ -1,0 +1,206 @@
+using System;
+using System.IO;
+using Newtonsoft.Json.Linq;
+using UnityEngine;
+using Xunit;
+
+namespace Pruebas
+{
+	// Ligas y copa desde el arranque: Login -> Home -> barra de menú "Retos" -> botón de ligas de GUIRetos (escenas/retos_ligas.json, Oferta.json).
+	public class LigasTests
+	{
+		const string Ligas = "frames 5\nenviar StateManager/GUILoginSelect OnPRINOTRALogin\nframes 5\n"
+			+ "escribir StateManager/GUILoginPRINOTRA/PanelGUI/ContenedorLogin/Usuario jugador\n"
+			+ "escribir StateManager/GUILoginPRINOTRA/PanelGUI/ContenedorLogin/Password x\n"
+			+ "enviar StateManager/GUILoginPRINOTRA OnLogin\nframes 30\nenviar BarraMenu/btnRetos OnClick\nframes 20\n"
+			+ "enviar StateManager/GUIRetos GoLigas\nframes 10";
+		const string Panel = "StateManager/GUILigas/PanelGUI/";
+		const string Liga = Panel + "bloquePanelesLiga/";
+		const string Partido = "/grListado/PartidoLiga(Clone)/";
+		const string Boton = Panel + "btnJugar/goBotonJugar/lbBotonJugar ";
+		const string Oferta = "{ 'datosequipo': { 'idequipo': 9, 'nombreequipo': 'Club Premium', 'niveldivision': 1 }, 'nombredivision': 'Primera',"
+			+ " 'puesto': 1, 'rechazable': 1, 'temporadas': 2, 'creditos': 500, 'costeescudos': 5 }";
+
+		// la liga por defecto (ligas/getLiga) con un cambio
+		static string ConLiga(Action<JObject> cambio)
+		{
+			JObject j = JObject.Parse(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "respuestas/ligas/getLiga.json")));
+			cambio((JObject)j["datos"]);
+			return Partida.Respuestas(("ligas/getLiga", j.ToString()));
+		}
+
+		static Partida Entrar(string respuestas = null)
+		{
+			var p = new Partida(respuestas);
+			p.Ejecutar(Ligas);
+			return p;
+		}
+
+		[Fact]
+		public void LaTemporadaMuestraJornadaYClasificacionSimulaLosOtrosPartidosYJuegaElMio()
+		{
+			using (var p = Entrar())
+			{
+				string v = p.Ver();
+				Assert.Contains("StateManager/GUILigas/lbNombreLiga \"Liga Ribera\"", v);
+				Assert.Contains(Liga + "Temporada/lbTemporada \"TEMPORADA 2\"", v);
+				Assert.Contains(Liga + "Temporada/ultimoPartido/EquipoIzquierdo/lbResultado \"3 - 1\"", v);
+				Assert.Contains(Liga + "Jornada/lbJornada \"JORNADA 2\"", v);
+				Assert.Contains(Liga + "Jornada/pnListado" + Partido + "EquipoDerecho/lbNombre \"Real Sierra\"", v);
+				Assert.Contains(Liga + "Clasificacion/grListado/EquipoLiga(Clone)/lbNombre \"Equipo\"", v);
+
+				// la pestaña de la otra división muestra su tabla
+				p.Objeto(Liga + "Clasificacion/grTabs").transform.GetChild(1).gameObject.SendMessage("OnClick");
+				p.Ejecutar("frames 3\nenviar " + Liga + "Jornada OnJornadaSiguiente\nframes 3");
+				v = p.Ver();
+				Assert.Contains("Clasificacion/grListado/EquipoLiga(Clone)/lbNombre \"Unión Valle\"", v);
+				Assert.DoesNotContain("Clasificacion/grListado/EquipoLiga(Clone)/lbNombre \"Equipo\"", v);
+				Assert.Contains("Jornada/lbJornada \"JORNADA 3\"", v);
+
+				// en la página de la jornada: comenzar simula el otro partido, y luego se juega el mío
+				p.Ejecutar("enviar " + Liga + "Jornada OnJornadaPrevia\nenviar StateManager/GUILigas OnCambiarPanel 1\nframes 3");
+				Assert.Contains(Boton + "\"COMENZAR JORNADA\"", p.Ver());
+				p.Ejecutar("enviar StateManager/GUILigas OnJugar\nframes 200");
+				v = p.Ver();
+				Assert.Contains(Partido + "EquipoIzquierdo/lbResultado \"2\"", v);
+				Assert.Contains(Partido + "lbEstadoPartido \"TERMINADO\"", v);
+				Assert.Contains(Boton + "\"JUGAR JORNADA\"", v);
+				p.Ejecutar("enviar StateManager/GUILigas OnJugar\nframes 10");
+				Assert.Equal("GUISeleccionarRival", StateManager.Instance.currentState);
+				p.Ejecutar("enviar StateManager/GUISeleccionarRival GoPlayChallenge\nframes 30");
+				Assert.Equal("3", p.Peticion("ligas", "getPartido")["idliga"]);
+				Assert.Equal("JugarReto", StateManager.loadedLevelName);
+			}
+		}
+
+		[Fact]
+		public void AlAcabarLaTemporadaMuestraLosPremiosRecogeElGanadoYPasaALasOfertas()
+		{
+			using (var p = Entrar(ConLiga(l => { l["divisiones"][0]["jornadaactual"] = 3; l["premiospendientes"] = true; l["ofertaspendientes"] = JArray.Parse("[" + Oferta + "]"); })))
+			{
+				p.Ejecutar("enviar " + Liga + "Temporada OnPremios\nframes 3");
+				string v = p.Ver();
+				Assert.Contains(Panel + "pnPremios/lbTitulo \"PREMIOS DE LA LIGA\"", v);
+				Assert.Contains("pnPremios/grListado/PremioLiga(Clone)/lbRango \"puestos 2 a 3\"", v);
+				Assert.Contains("PremioLiga(Clone)/AscensoDescenso/lbAscensoDescenso \"DESCENSO\"", v);
+
+				p.Ejecutar("enviar " + Panel + "pnPremios OnCerrar\nenviar StateManager/GUILigas OnCambiarPanel 1\nframes 3\nenviar StateManager/GUILigas OnJugar\nframes 3");
+				v = p.Ver();
+				Assert.Contains(Panel + "pnRecogerRecompensas/lbMensajeResultado \"HAS QUEDADO 1º\"", v);
+				Assert.Contains(Panel + "pnRecogerRecompensas/dinero/lbDinero \"+1,000\"", v);
+				p.Ejecutar("enviar StateManager/GUILigas OnRecoger\nframes 30");
+				Assert.Equal("3", p.Peticion("ligas", "setLigaFinalizada")["idliga"]);
+				Assert.Equal(2000, DatosJugador.Jugador.recursos.dinero);
+				Assert.Equal("Oferta", StateManager.loadedLevelName);
+			}
+		}
+
+		[Fact]
+		public void LaCopaMuestraSusRondasSimulaLaOtraEliminatoriaYJuegaLaMia()
+		{
+			using (var p = Entrar(ConLiga(l => l["tocacopa"] = true)))
+			{
+				p.Ejecutar("frames 5");
+				string v = p.Ver();
+				string rondas = Panel + "bloquePanelesCopa/Rondas/";
+				Assert.Contains("MensajeObtencion/widgets/lbMensaje \"Empieza la copa: gana las eliminatorias\"", v);
+				Assert.Contains("StateManager/GUILigas/lbNombreLiga \"Copa Ribera\"", v);
+				Assert.Contains(rondas + "grTabs/BotonClasificacion(Clone)/lbNombre \"semifinal\"", v);
+				Assert.Contains(rondas + "grTabs/BotonClasificacion(Clone)/lbNombre \"final\"", v);
+				Assert.Contains(rondas + "pnListado" + Partido + "EquipoIzquierdo/lbNombre \"Unión Valle\"", v);
+
+				p.Ejecutar("enviar Root_FullScreen/MensajeObtencion OnAceptar\nenviar StateManager/GUILigas OnCambiarPanel 1\nframes 3\nenviar StateManager/GUILigas OnJugar\nframes 80");
+				v = p.Ver();
+				Assert.Contains(rondas + "pnListado" + Partido + "EquipoDerecho/lbResultado \"1\"", v);
+				Assert.Contains(Boton + "\"JUGAR RONDA\"", v);
+				p.Ejecutar("enviar StateManager/GUILigas OnJugar\nframes 10\nenviar StateManager/GUISeleccionarRival GoPlayChallenge\nframes 30");
+				Assert.Equal("3", p.Peticion("copa", "getPartido")["idliga"]);
+				Assert.Equal("JugarReto", StateManager.loadedLevelName);
+			}
+		}
+
+		[Fact]
+		public void GanadaLaFinalDeCopaSeRecogeSuPremioYVuelveLaLiga()
+		{
+			string copa = "{ 'rondaactual': 2, 'rondastotales': 2, 'partidos': [ [ { 'id1': 1, 'id2': 3, 'r1': 2 }, { 'id1': 5, 'id2': 6, 'r1': 2, 'r2': 1 } ],"
+				+ " [ { 'id1': 1, 'id2': 5, 'r1': 3, 'r2': 1 } ] ], 'premios': [ { 'posmin': 1, 'posmax': 1, 'escudos': 10, 'creditos': 2000 } ] }";
+			using (var p = Entrar(ConLiga(l => { l["tocacopa"] = true; l["premiospendientes"] = true; l["copa"] = JObject.Parse(copa); })))
+			{
+				p.Ejecutar("enviar StateManager/GUILigas OnCambiarPanel 1\nframes 3");
+				Assert.Contains(Boton + "\"RECOGER PREMIO DE COPA\"", p.Ver());
+				p.Ejecutar("enviar StateManager/GUILigas OnJugar\nframes 3");
+				string v = p.Ver();
+				Assert.Contains(Panel + "pnRecogerRecompensas/lbMensajeResultado \"CAMPEÓN DE COPA\"", v);
+				Assert.Contains(Panel + "pnRecogerRecompensas/dinero/lbDinero \"+2,000\"", v);
+				p.Ejecutar("enviar StateManager/GUILigas OnRecoger\nframes 10");
+				Assert.Equal("3", p.Peticion("copa", "setCopaFinalizada")["idliga"]);
+				Assert.Equal(3000, DatosJugador.Jugador.recursos.dinero);
+				Assert.Contains("StateManager/GUILigas/lbNombreLiga \"Liga Ribera\"", p.Ver());
+			}
+		}
+
+		[Fact]
+		public void LaOfertaPremiumDeFinDeTemporadaCuestaEscudosYLlevaALaNuevaTemporada()
+		{
+			using (var p = Entrar(ConLiga(l => l["ofertaspendientes"] = JArray.Parse("[" + Oferta + "]"))))
+			{
+				p.Ejecutar("frames 20");
+				string v = p.Ver();
+				Assert.Contains("StateManager/GUIOferta/PanelGUI/PanelOfertaSimple/Panel/LabelNombre \"Club Premium\"", v);
+				Assert.Contains("btnAceptarEscudos/lbCosteOfertaPremium \"5\"", v);
+				Assert.Contains("MensajeBasico/widgetsMensajes/lbMensaje \"Club Premium te ficha por 5 escudos\"", v);
+
+				p.Ejecutar("enviar Root_FullScreen/MensajeBasico OnAceptar\nframes 5\nenviar StateManager/GUIOferta OnAceptar\nframes 5");
+				Assert.Contains("MensajeBasico/widgetsMensajes/lbMensaje \"¿Fichar por Club Premium?\"", p.Ver());
+				p.Ejecutar("enviar Root_FullScreen/MensajeBasico OnAceptar\nframes 40");
+				var enviado = p.Peticion("ligas", "seleccionarOferta");
+				Assert.Equal(("9", "1"), (enviado["idequiponuevo"], enviado["aceptado"]));
+				v = p.Ver();
+				Assert.Contains("BarraRecursos/ValorEscudos \"5\"", v);
+				Assert.Contains(Liga + "Temporada/lbTemporada \"TEMPORADA 3\"", v);
+				Assert.Equal("Club Premium", Config.Cuenta.equipoactual.nombreequipo);
+			}
+		}
+
+		[Fact]
+		public void SinEscudosParaLaOfertaPremiumOfreceComprarlosYNoFicha()
+		{
+			using (var p = Entrar(ConLiga(l => l["ofertaspendientes"] = JArray.Parse("[" + Oferta.Replace("'costeescudos': 5", "'costeescudos': 50") + "]"))))
+			{
+				p.Ejecutar("frames 20\nenviar Root_FullScreen/MensajeBasico OnAceptar\nframes 5\nenviar StateManager/GUIOferta OnAceptar\nframes 5\n"
+					+ "enviar Root_FullScreen/MensajeBasico OnAceptar\nframes 10");
+				Assert.Contains("MensajeBasico/widgetsMensajes/lbTitulo \"ESCUDOS INSUFICIENTES\"", p.Ver());
+				Assert.DoesNotContain(p.Peticiones, x => x["task"] == "seleccionarOferta");
+				Assert.Equal(10, DatosJugador.Jugador.recursos.escudos);
+			}
+		}
+
+		[Fact]
+		public void RechazarLaOfertaSeQuedaEnElEquipoActual()
+		{
+			using (var p = Entrar(ConLiga(l => l["ofertaspendientes"] = JArray.Parse("[" + Oferta + "]"))))
+			{
+				p.Ejecutar("frames 20\nenviar Root_FullScreen/MensajeBasico OnAceptar\nframes 5\nenviar StateManager/GUIOferta OnAtras\nframes 5");
+				Assert.Contains("MensajeBasico/widgetsMensajes/lbMensaje \"¿Seguir en Equipo?\"", p.Ver());
+				p.Ejecutar("enviar Root_FullScreen/MensajeBasico OnAceptar\nframes 40");
+				var enviado = p.Peticion("ligas", "seleccionarOferta");
+				Assert.Equal(("1", "0"), (enviado["idequiponuevo"], enviado["aceptado"]));
+				Assert.Equal("Retos", StateManager.loadedLevelName);
+				Assert.Equal(10, DatosJugador.Jugador.recursos.escudos);
+			}
+		}
+
+		[Fact]
+		public void AbandonarLaLigaPideConfirmacionYMuestraLaNueva()
+		{
+			using (var p = Entrar())
+			{
+				p.Ejecutar("enviar " + Liga + "Temporada OnAbandonar\nframes 3");
+				Assert.Contains("MensajeBasico/widgetsMensajes/lbMensaje \"¿Seguro que quieres abandonar la liga?\"", p.Ver());
+				p.Ejecutar("enviar Root_FullScreen/MensajeBasico OnAceptar\nframes 10");
+				Assert.Equal("3", p.Peticion("ligas", "setAbandonarLiga")["idliga"]);
+				Assert.Contains("StateManager/GUILigas/lbNombreLiga \"Liga Costa\"", p.Ver());
+			}
+		}
+	}
+}
