@@ -16,6 +16,8 @@ namespace Juego
 			Servidor = new ServidorJuego.Servidor(carpetaRespuestas);
 			Servidor.Iniciar();
 			BALF_Settings.Instance.MasterURL = Servidor.Url;
+			Engine.BaseUrl = Servidor.Url;
+			BALF_Settings.Instance.SupportURL = Servidor.Url + "requests/mobile_api/create/";
 			Engine.SceneLoader = Escenas.Cargar;
 			Application.LoadLevel(primeraEscena);
 		}

@@ -1,6 +1,7 @@
 // Stand-in for the game server that ComunRed talks to: a loopback HttpListener on a free port.
 // A POST is answered by its form fields seccion and task with the file respuestas/<seccion>/<task>.json
-// (task missing: index.json), copied verbatim; any GET gets a blank PNG (the CDN images).
+// (task missing: index.json), copied verbatim; the support ticket (.../mobile_api/create/) gets {"message":"OK"};
+// any GET gets a blank PNG (the CDN images).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -83,7 +84,9 @@ namespace ServidorJuego
 				if (!campos.TryGetValue("task", out string task)) task = "index";
 				Console.WriteLine("[servidor] " + seccion + "/" + task);
 				string fichero = Path.Combine(CarpetaRespuestas, seccion ?? "", task + ".json");
-				if (File.Exists(fichero))
+				if (ctx.Request.Url.AbsolutePath.EndsWith("/mobile_api/create/"))	// el ticket de GUISoporte (API móvil de Zendesk)
+					cuerpo = Encoding.UTF8.GetBytes("{\"message\":\"OK\"}");
+				else if (File.Exists(fichero))
 					cuerpo = File.ReadAllBytes(fichero);
 				else
 				{

@@ -12,6 +12,7 @@ namespace UnityEngine
 	{
 		public static float FrameStep = 1f / 30f;
 		public static Action<string> SceneLoader;
+		public static string BaseUrl;   // where a relative WWW url points (the host's server: the config's CDN is "cdn/")
 
 		internal static readonly List<GameObject> objects = new List<GameObject>();
 		static readonly List<MonoBehaviour> behaviours = new List<MonoBehaviour>();

@@ -38,7 +38,8 @@ namespace UnityEngine
 		{
 			try
 			{
-				using var answer = form == null ? await client.GetAsync(url) : await client.PostAsync(url, form.Content());
+				string full = Engine.BaseUrl != null && !url.Contains("://") ? new Uri(new Uri(Engine.BaseUrl), url).ToString() : url;
+				using var answer = form == null ? await client.GetAsync(full) : await client.PostAsync(full, form.Content());
 				data = await answer.Content.ReadAsByteArrayAsync();
 				if (!answer.IsSuccessStatusCode) err = (int)answer.StatusCode + " " + answer.ReasonPhrase;
 			}

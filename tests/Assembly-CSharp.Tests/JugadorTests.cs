@@ -55,6 +55,7 @@ namespace Pruebas
 				Assert.Contains("MensajeObtencion/widgets/lbMensaje \"¿Vender Camiseta Roja?\"", p.Ver());
 				p.Ejecutar("enviar Root_FullScreen/MensajeObtencion OnAceptar\nframes 5");
 				Assert.Equal("7", p.Peticion("equipamiento", "setRomperObjeto")["idobjeto"]);
+				Assert.Contains("MensajeObtencion/widgets/lbMensaje \"Has vendido Camiseta Roja\"", p.Ver());
 				Assert.DoesNotContain("ListadoItems/7", p.Ver());
 			}
 		}

@@ -150,6 +150,8 @@ namespace Pruebas
 				Assert.Contains("btnAceptarEscudos/lbCosteOfertaPremium \"5\"", v);
 				Assert.Contains("MensajeBasico/widgetsMensajes/lbMensaje \"Club Premium te ficha por 5 escudos\"", v);
 
+				p.Ejecutar("enviar Root_FullScreen/MensajeBasico OnAceptar\nframes 5");
+				Assert.Contains("MensajeBasico/widgetsMensajes/lbMensaje \"Tu mánager: con Club Premium subes de división\"", p.Ver());
 				p.Ejecutar("enviar Root_FullScreen/MensajeBasico OnAceptar\nframes 5\nenviar StateManager/GUIOferta OnAceptar\nframes 5");
 				Assert.Contains("MensajeBasico/widgetsMensajes/lbMensaje \"¿Fichar por Club Premium?\"", p.Ver());
 				p.Ejecutar("enviar Root_FullScreen/MensajeBasico OnAceptar\nframes 40");
@@ -167,7 +169,7 @@ namespace Pruebas
 		{
 			using (var p = Entrar(ConLiga(l => l["ofertaspendientes"] = JArray.Parse("[" + Oferta.Replace("'costeescudos': 5", "'costeescudos': 50") + "]"))))
 			{
-				p.Ejecutar("frames 20\nenviar Root_FullScreen/MensajeBasico OnAceptar\nframes 5\nenviar StateManager/GUIOferta OnAceptar\nframes 5\n"
+				p.Ejecutar("frames 20\nenviar Root_FullScreen/MensajeBasico OnAceptar\nframes 5\nenviar Root_FullScreen/MensajeBasico OnAceptar\nframes 5\nenviar StateManager/GUIOferta OnAceptar\nframes 5\n"
 					+ "enviar Root_FullScreen/MensajeBasico OnAceptar\nframes 10");
 				Assert.Contains("MensajeBasico/widgetsMensajes/lbTitulo \"ESCUDOS INSUFICIENTES\"", p.Ver());
 				Assert.DoesNotContain(p.Peticiones, x => x["task"] == "seleccionarOferta");
@@ -180,7 +182,7 @@ namespace Pruebas
 		{
 			using (var p = Entrar(ConLiga(l => l["ofertaspendientes"] = JArray.Parse("[" + Oferta + "]"))))
 			{
-				p.Ejecutar("frames 20\nenviar Root_FullScreen/MensajeBasico OnAceptar\nframes 5\nenviar StateManager/GUIOferta OnAtras\nframes 5");
+				p.Ejecutar("frames 20\nenviar Root_FullScreen/MensajeBasico OnAceptar\nframes 5\nenviar Root_FullScreen/MensajeBasico OnAceptar\nframes 5\nenviar StateManager/GUIOferta OnAtras\nframes 5");
 				Assert.Contains("MensajeBasico/widgetsMensajes/lbMensaje \"¿Seguir en Equipo?\"", p.Ver());
 				p.Ejecutar("enviar Root_FullScreen/MensajeBasico OnAceptar\nframes 40");
 				var enviado = p.Peticion("ligas", "seleccionarOferta");

@@ -11,13 +11,15 @@ namespace Pruebas
 	{
 		const string Listado = "StateManager/GUITiendaObjetos/PanelGUI/PanelItems/ListadoItems/";
 
+		const string Entrar = "frames 5\nenviar StateManager/GUILoginSelect OnPRINOTRALogin\nframes 5\n" +
+			"escribir StateManager/GUILoginPRINOTRA/PanelGUI/ContenedorLogin/Usuario jugador\n" +
+			"escribir StateManager/GUILoginPRINOTRA/PanelGUI/ContenedorLogin/Password clave\n" +
+			"enviar StateManager/GUILoginPRINOTRA OnLogin\nframes 30\n";
+
 		static Partida EnLaTienda(string respuestas = null)
 		{
 			var p = new Partida(respuestas);
-			p.Ejecutar("frames 5\nenviar StateManager/GUILoginSelect OnPRINOTRALogin\nframes 5\n" +
-				"escribir StateManager/GUILoginPRINOTRA/PanelGUI/ContenedorLogin/Usuario jugador\n" +
-				"escribir StateManager/GUILoginPRINOTRA/PanelGUI/ContenedorLogin/Password clave\n" +
-				"enviar StateManager/GUILoginPRINOTRA OnLogin\nframes 30\nenviar BarraMenu/btnTienda OnClick\nframes 40");
+			p.Ejecutar(Entrar + "enviar BarraMenu/btnTienda OnClick\nframes 40");
 			return p;
 		}
 
@@ -56,12 +58,16 @@ namespace Pruebas
 				p.Ejecutar("enviar StateManager/GUITienda OnObjetos\nframes 10");
 				Assert.Contains(Listado + "11/widgets/lbNombre \"CAMISETA ROJA\"", p.Ver());
 				Assert.Contains(Listado + "11/widgets/CosteDinero/lbCosteDinero \"300\"", p.Ver());
-				p.Ejecutar("enviar " + Listado + "11 OnClick\nframes 5\nenviar " + Listado + "11 OnComprar\nframes 5");
+				p.Ejecutar("enviar " + Listado + "11 OnClick\nframes 5");
+				Assert.Contains("camisa-1_roja.png", p.Objeto("Personaje").GetComponent<Character>().GetConfigString());
+				p.Ejecutar("enviar " + Listado + "11 OnComprar\nframes 5");
 				Assert.Contains("lbTitulo \"COMPRAR CAMISETA ROJA\"", p.Ver());
 				p.Ejecutar("enviar Root_FullScreen/MensajeBasico OnAceptar\nframes 40");
 				Assert.Equal("11", p.Peticion("tienda", "setComprarObjeto")["idobjeto"]);
 				Assert.Contains("Root_FullScreen/MensajeObtencion/widgets/lbTitulo \"has comprado Camiseta roja\"", p.Ver());
 				Assert.Contains("BarraRecursos/ValorDinero \"700\"", p.Ver());
+				p.Ejecutar("enviar BarraMenu/btnHome OnClick\nframes 10");
+				Assert.False(PlayerPrefs.HasKey("Tienda_SalidasSinCompra"));
 			}
 		}
 
@@ -158,6 +164,20 @@ namespace Pruebas
 				Assert.DoesNotContain("EscudosGratis/BotonPRINOTRA/Boton\n", ver);
 				p.Ejecutar("enviar Root_FullScreen/EscudosGratis OnTapjoy\nframes 20");
 				Assert.DoesNotContain("EscudosGratis", p.Ver());
+			}
+		}
+
+		[Fact]
+		public void LaOfertaEspecialDeHomeCuentaSuTiempoYAbreLaTiendaDeEscudos()
+		{
+			long fin = DateTimeOffset.UtcNow.ToUnixTimeSeconds() + 3600;
+			string recursos = "{\"estado\":0,\"datos\":{\"dinero\":1000,\"escudos\":10,\"energia\":10,\"nivel\":1,\"tipoofertatienda\":2,\"ofertaespecial\":" + fin + "}}";
+			using (var p = new Partida(Partida.Respuestas(("home/getRecursos", recursos))))
+			{
+				p.Ejecutar(Entrar + "frames 30\nenviar StateManager/GUINews OnCerrar\nframes 60");
+				Assert.Contains("StateManager/GUIPrincipal/PanelGUI/ControlOFertaEspecial/LabelTiempo \"00:59:", p.Ver());
+				p.Ejecutar("enviar StateManager/GUIPrincipal/PanelGUI/ControlOFertaEspecial OnClick\nframes 10");
+				Assert.Contains("Root_FullScreen/CompraEscudos/tbElementos/0000000500/lbCantidad \"500\"", p.Ver());
 			}
 		}
 

@@ -500,6 +500,7 @@ public class Config
 
                 //Notificar al AdManager del Provider seleccionado
                 AdManager.DefaultAdProvider = _configActual.config.publicidad.proveedorpublicidad;
+                AdManager.Ready = true;
             }
         }
 

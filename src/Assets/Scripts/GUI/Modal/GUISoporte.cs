@@ -88,7 +88,7 @@ public class GUISoporte : GUIEstadoBase {
 	{
 		WWWForm wwwData = new WWWForm ();
 		string set_tags = GetPlatform ();
-		string zendesk_url = "http://support.example/requests/mobile_api/create/";
+		string zendesk_url = BALF_Settings.Instance.SupportURL;
 		
 		wwwData.AddField ("set_tags", WWW.EscapeURL (set_tags));
 		string desc_format = "{0}\n\n TIPO DE INCIDENCIA: {1}\n NOMBRE DEL JUEGO: BeALegend-{2}\n DEVICE UID: {3}\n LLAVERO UID: {11}\n DEVICE TYPE: {4}\n VERSION CLIENTE: {5}\n IDIOMA: {6}\n URL: {7}\n URL MASTER: {12}\n IDUSUARIO: {8}\n  IDPERSONAJE: {9}\n  NOMBREUSUARIO: {10}\n  LAST_ERROR: {13}\n LAST_UNITY_STACKTRACE: \n{14}\n LAST_REQUEST: {15}\n LAST_RESPONSE: {16}\n";
@@ -104,16 +104,16 @@ public class GUISoporte : GUIEstadoBase {
 											   Config.ConfigActual.cuenta.nombreusuario,
 											   PRINOTRA.PlatformInfo.LlaveroUUID,
 											   BALF_Settings.Instance.MasterURL,
-											   PlayerPrefs.GetString ("SupportError", String.Empty),
-											   PlayerPrefs.GetString ("SupportStack", String.Empty),
-											   PlayerPrefs.GetString ("SupportRequest", String.Empty),
-											   PlayerPrefs.GetString ("SupportResponse", String.Empty)
+											   PlayerPrefs.GetString ("LastError", String.Empty),
+											   PlayerPrefs.GetString ("LastStackTrace", String.Empty),
+											   PlayerPrefs.GetString ("LastRequest", String.Empty),
+											   PlayerPrefs.GetString ("LastResponse", String.Empty)
 											   );		
 		
-		PlayerPrefs.DeleteKey ("SupportError");
-		PlayerPrefs.DeleteKey ("SupportStack");
-		PlayerPrefs.DeleteKey ("SupportRequest");
-		PlayerPrefs.DeleteKey ("SupportResponse");
+		PlayerPrefs.DeleteKey ("LastError");
+		PlayerPrefs.DeleteKey ("LastStackTrace");
+		PlayerPrefs.DeleteKey ("LastRequest");
+		PlayerPrefs.DeleteKey ("LastResponse");
 		
 		
 		wwwData.AddField ("description", descripcion);

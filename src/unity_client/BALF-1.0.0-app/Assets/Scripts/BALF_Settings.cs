@@ -11,6 +11,7 @@ public class BALF_Settings
 	public bool IsKindle = false;
 	public string NetEnviron = "release";
 	public string MasterURL = string.Empty;
+	public string SupportURL = "http://support.example/requests/mobile_api/create/";
 	public string FacebookID = string.Empty;
 
 	public string GetVersionString(bool full)

@@ -1,0 +1,63 @@
+using UnityEngine;
+using Xunit;
+
+namespace Pruebas
+{
+	// La escena Propiedades (escenas/Propiedades.json) desde el arranque: Login, Home y la barra de menú.
+	// Las propiedades del login: una de cada tipo, y dos casas más en venta (Chalet por 800 créditos, Mansión por 30 escudos).
+	public class PropiedadesTests
+	{
+		const string APropiedades = "frames 5\nenviar StateManager/GUILoginSelect OnPRINOTRALogin\nframes 5\n"
+			+ "escribir StateManager/GUILoginPRINOTRA/PanelGUI/ContenedorLogin/Usuario jugador\n"
+			+ "escribir StateManager/GUILoginPRINOTRA/PanelGUI/ContenedorLogin/Password x\n"
+			+ "enviar StateManager/GUILoginPRINOTRA OnLogin\nframes 20\nenviar BarraMenu/btnPropiedades OnClick\nframes 20\n"
+			+ "enviar StateManager/GUIPropiedades OnCasa\nframes 5";
+		const string Compra = "StateManager/GUICompraPropiedades/PanelGUI/";
+
+		[Fact]
+		public void SeCompraLaCasaSiguienteYSeVuelveAUsarLaAnterior()
+		{
+			using (var p = new Partida())
+			{
+				p.Ejecutar(APropiedades);
+				string compra = p.Ver();
+				Assert.Contains(Compra + "lbTitulo \"CASAS\"", compra);
+				Assert.Contains(Compra + "grListaElementos/2_-_Mansión/widgets/spCandado", compra);
+				Assert.Contains(Compra + "btnComprar/lbComprarCoste \"800\"", compra);
+				Assert.DoesNotContain("\nCargarPropiedad:Casa\n", compra);
+
+				p.Ejecutar("enviar StateManager/GUICompraPropiedades OnComprarPropiedad\nframes 10");
+				Assert.Equal("5", p.Peticion("propiedadesgame", "setComprar")["idpropiedad"]);
+				Assert.Contains("GUIPropiedadComprada/PanelGUI/LabelPropiedad \"¡CASA NUEVA!\"", p.Ver());
+				p.Ejecutar("enviar StateManager/GUIPropiedadComprada OnContinuar\nframes 10");
+				string casa = p.Ver();
+				Assert.Contains("BarraRecursos/ValorDinero \"200\"", casa);
+				Assert.Contains("ModificadoresActuales/ValorMoral \"+2\"", casa);
+				Assert.Contains("\nCargarPropiedad:Casa\n", casa);
+
+				// de vuelta a la primera casa, que ya es suya: se usa en lugar del Chalet
+				p.Ejecutar("enviar StateManager/GUIPropiedades OnCasa\nframes 5");
+				p.Objeto(Compra + "pcElementos").GetComponent<UIPanelPageController>().GotoPage(0, true);
+				p.Ejecutar("frames 5\nenviar StateManager/GUICompraPropiedades OnCambiarPropiedad\nframes 10");
+				Assert.Equal("1", p.Peticion("propiedadesgame", "setSkin")["idpropiedad"]);
+				Assert.DoesNotContain("\nCargarPropiedad:Casa\n", p.Ver());
+			}
+		}
+
+		[Fact]
+		public void SinDineroLaCompraDaElMensajeDelJuegoYLlevaALaTienda()
+		{
+			string r = Partida.Respuestas(("propiedadesgame/setComprar", "{ \"estado\": 0, \"error\": { \"codigo\": 5, \"tipoespecial\": \"Mensaje_Cash\" } }"));
+			using (var p = new Partida(r))
+			{
+				p.Ejecutar(APropiedades + "\nenviar StateManager/GUICompraPropiedades OnComprarPropiedad\nframes 10");
+				string mensaje = p.Ver();
+				Assert.Contains("MensajeBasico/widgetsMensajes/lbTitulo \"CRÉDITOS INSUFICIENTES\"", mensaje);
+				Assert.Contains(Compra + "btnComprar/lbComprarCoste \"800\"", mensaje);
+				Assert.Contains("BarraRecursos/ValorDinero \"1,000\"", mensaje);
+				p.Ejecutar("enviar Root_FullScreen/MensajeBasico OnAceptar\nframes 10");
+				Assert.Contains("Root_FullScreen/CompraDinero/", p.Ver());
+			}
+		}
+	}
+}
