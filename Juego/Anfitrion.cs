@@ -11,7 +11,7 @@ namespace Juego
 	{
 		public static ServidorJuego.Servidor Servidor;
 
-		public static void Iniciar(string carpetaRespuestas = null, string primeraEscena = "Login")
+		public static void Iniciar(string carpetaRespuestas = null, string primeraEscena = "Preloader")
 		{
 			Servidor = new ServidorJuego.Servidor(carpetaRespuestas);
 			Servidor.Iniciar();
@@ -44,6 +44,7 @@ namespace Juego
 					return "";
 				case "escena": Application.LoadLevel(resto); return "";
 				case "estado": StateManager.Instance.currentState = resto; return "";
+				case "pulsar": Engine.PressButton(resto); return "";
 				default: return "comando desconocido: " + p[0] + "\n";
 			}
 		}

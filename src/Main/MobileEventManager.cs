@@ -12,6 +12,8 @@ public class MobileEventManager : MonoBehaviour {
         DontDestroyOnLoad(this);
 
         UpdateSessionCounter();
+        PRINOTRA.PushMsgManager.Init();
+        GlobalEnable = true;
 		
         Debug.Log("Mobile event manager init!");
     }

@@ -63,7 +63,7 @@ namespace ServidorJuego
 				HttpListenerContext ctx;
 				try { ctx = l.GetContext(); }
 				catch (Exception) { return; }
-				ThreadPool.QueueUserWorkItem(_ => Responder(ctx));
+				ThreadPool.QueueUserWorkItem(_ => { try { Responder(ctx); } catch (Exception) { } });	// Detener a medias de una respuesta
 			}
 		}
 

@@ -192,7 +192,8 @@ namespace UnityEngine
 		public AndroidJavaObject(string className, params object[] args) { }
 		public void Call(string methodName, params object[] args) { }
 		public ReturnType Call<ReturnType>(string methodName, params object[] args) => default;
-		public FieldType GetStatic<FieldType>(string fieldName) => default;
+		// a static Java object (a library's "instance") is there, as on a device; other fields are defaults
+		public FieldType GetStatic<FieldType>(string fieldName) => typeof(FieldType) == typeof(AndroidJavaObject) ? (FieldType)(object)new AndroidJavaObject(fieldName) : default;
 		public void Dispose() { }
 	}
 

@@ -1,5 +1,5 @@
 // Stand-in for UnityHTTP (simonwittber): HTTP.Request sends for real over HttpClient in the background;
-// isDone turns true when the answer (HTTP.Response: status, Text) is in. A failed connection gives status 0 and no text.
+// isDone turns true when the answer (HTTP.Response: status, Text) is in (Send waits for it, at most 10 s). A failed connection gives status 0 and no text.
 using System.Collections.Generic;
 using System.Net.Http;
 using System.Threading.Tasks;
@@ -60,7 +60,7 @@ namespace HTTP
 				}
 				response = r;
 				isDone = true;
-			});
+			}).Wait(10000);	// as the host does for WWW, the answer is in within the frame
 		}
 	}
 }
