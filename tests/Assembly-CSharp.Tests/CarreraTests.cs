@@ -9,10 +9,7 @@ namespace Pruebas
 	// La carrera del servidor sustituto: España (Madrid con su jefe pendiente, Barcelona a medias) y Francia (París, Lyon).
 	public class CarreraTests
 	{
-		const string ACarrera = "frames 5\nenviar StateManager/GUILoginSelect OnPRINOTRALogin\nframes 5\n"
-			+ "escribir StateManager/GUILoginPRINOTRA/PanelGUI/ContenedorLogin/Usuario jugador\n"
-			+ "escribir StateManager/GUILoginPRINOTRA/PanelGUI/ContenedorLogin/Password x\n"
-			+ "enviar StateManager/GUILoginPRINOTRA OnLogin\nframes 20\nenviar BarraMenu/btnCarrera OnClick\nframes 20";
+		const string ACarrera = Partida.Entrar + "frames 20\nenviar BarraMenu/btnCarrera OnClick\nframes 20";
 		const string Mapa = "StateManager/GUICarrera/PanelGUI/";
 		const string Trabajos = "StateManager/GUICiudad/PanelGUI/pnPanelTrabajos/grListaTrabajos/";
 		const string Trabajar = "enviar " + Trabajos + "0 Trabajar\nframes 60";

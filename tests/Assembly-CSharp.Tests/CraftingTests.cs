@@ -10,10 +10,7 @@ namespace Pruebas
 	// materiales 000 Hilo de oro (hay), 001 Cuero fino (faltan).
 	public class CraftingTests
 	{
-		const string ACrafting = "frames 5\nenviar StateManager/GUILoginSelect OnPRINOTRALogin\nframes 5\n"
-			+ "escribir StateManager/GUILoginPRINOTRA/PanelGUI/ContenedorLogin/Usuario jugador\n"
-			+ "escribir StateManager/GUILoginPRINOTRA/PanelGUI/ContenedorLogin/Password x\n"
-			+ "enviar StateManager/GUILoginPRINOTRA OnLogin\nframes 20\nenviar BarraMenu/btnCrafting OnClick\nframes 20\n";
+		const string ACrafting = Partida.Entrar + "frames 20\nenviar BarraMenu/btnCrafting OnClick\nframes 20\n";
 		const string Objetos = ACrafting + "enviar StateManager/GUICraft OnObjetos\nframes 10\n";
 		const string Materiales = ACrafting + "enviar StateManager/GUICraft OnMateriales\nframes 10\n";
 		const string O = "StateManager/GUIObjetos/PanelGUI/ListadoRecetas/";

@@ -8,10 +8,7 @@ namespace Pruebas
 	// Los trabajos de fondo desde el arranque (escena Preloader): anuncios, eventos del móvil y notificaciones, panel de desarrollo.
 	public class FondoTests
 	{
-		const string Login = "frames 5\nenviar StateManager/GUILoginSelect OnPRINOTRALogin\nframes 5\n"
-			+ "escribir StateManager/GUILoginPRINOTRA/PanelGUI/ContenedorLogin/Usuario jugador\n"
-			+ "escribir StateManager/GUILoginPRINOTRA/PanelGUI/ContenedorLogin/Password x\n"
-			+ "enviar StateManager/GUILoginPRINOTRA OnLogin\nframes 30";
+		const string Login = Partida.Entrar + "frames 30";
 
 		// lo que la partida escribe en la consola mientras corren los comandos
 		static string Consola(Partida p, string comandos)

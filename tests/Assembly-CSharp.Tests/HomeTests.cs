@@ -7,10 +7,7 @@ namespace Pruebas
 	// Los trabajos de Home, parte 1 (escenas/Home.json): casa, barras, bonus diario, noticias, correo, misiones.
 	public class HomeTests
 	{
-		const string Login = "frames 5\nenviar StateManager/GUILoginSelect OnPRINOTRALogin\nframes 5\n"
-			+ "escribir StateManager/GUILoginPRINOTRA/PanelGUI/ContenedorLogin/Usuario jugador\n"
-			+ "escribir StateManager/GUILoginPRINOTRA/PanelGUI/ContenedorLogin/Password x\n"
-			+ "enviar StateManager/GUILoginPRINOTRA OnLogin\nframes 20";
+		const string Login = Partida.Entrar + "frames 20";
 		// la primera vez en la casa salen las noticias; al cerrarlas se ve la casa
 		const string Casa = Login + "\nenviar StateManager/GUINews OnCerrar\nframes 40";
 		const string Mail = "StateManager/GUIMail/PanelGUI/";

@@ -9,10 +9,7 @@ namespace Pruebas
 	// Los trabajos del jugador en Home (escenas/home_jugador.json): equipo, inventario, puntos, fotos, vídeo, fans.
 	public class JugadorTests
 	{
-		const string Login = "frames 5\nenviar StateManager/GUILoginSelect OnPRINOTRALogin\nframes 5\n"
-			+ "escribir StateManager/GUILoginPRINOTRA/PanelGUI/ContenedorLogin/Usuario jugador\n"
-			+ "escribir StateManager/GUILoginPRINOTRA/PanelGUI/ContenedorLogin/Password x\n"
-			+ "enviar StateManager/GUILoginPRINOTRA OnLogin\nframes 30\nenviar StateManager/GUINews OnCerrar\nframes 10";
+		const string Login = Partida.Entrar + "frames 30\nenviar StateManager/GUINews OnCerrar\nframes 10";
 		const string Equipar = "StateManager/GUIJugador/PanelGUI/Equipar";
 
 		// Desde el arranque: login, Home y la orden que abre la pantalla (un botón de GUIPrincipal o un estado)

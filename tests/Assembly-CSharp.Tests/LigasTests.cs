@@ -9,10 +9,7 @@ namespace Pruebas
 	// Ligas y copa desde el arranque: Login -> Home -> barra de menú "Retos" -> botón de ligas de GUIRetos (escenas/retos_ligas.json, Oferta.json).
 	public class LigasTests
 	{
-		const string Ligas = "frames 5\nenviar StateManager/GUILoginSelect OnPRINOTRALogin\nframes 5\n"
-			+ "escribir StateManager/GUILoginPRINOTRA/PanelGUI/ContenedorLogin/Usuario jugador\n"
-			+ "escribir StateManager/GUILoginPRINOTRA/PanelGUI/ContenedorLogin/Password x\n"
-			+ "enviar StateManager/GUILoginPRINOTRA OnLogin\nframes 30\nenviar BarraMenu/btnRetos OnClick\nframes 20\n"
+		const string Ligas = Partida.Entrar + "frames 30\nenviar BarraMenu/btnRetos OnClick\nframes 20\n"
 			+ "enviar StateManager/GUIRetos GoLigas\nframes 10";
 		const string Panel = "StateManager/GUILigas/PanelGUI/";
 		const string Liga = Panel + "bloquePanelesLiga/";

@@ -10,10 +10,7 @@ namespace Pruebas
 	// Opciones desde el arranque: Login -> Home -> barra de menú "Opciones" (menú, mi cuenta, enlazar cuenta, códigos, soporte, acerca de).
 	public class OpcionesTests
 	{
-		const string Entrar = "frames 5\nenviar StateManager/GUILoginSelect OnPRINOTRALogin\nframes 5\n" +
-			"escribir StateManager/GUILoginPRINOTRA/PanelGUI/ContenedorLogin/Usuario jugador\n" +
-			"escribir StateManager/GUILoginPRINOTRA/PanelGUI/ContenedorLogin/Password clave\n" +
-			"enviar StateManager/GUILoginPRINOTRA OnLogin\nframes 30\nenviar BarraMenu/btnOpciones OnClick\nframes 30";
+		const string Entrar = Partida.Entrar + "frames 30\nenviar BarraMenu/btnOpciones OnClick\nframes 30";
 		const string Aceptar = "enviar Root_FullScreen/MensajeBasico OnAceptar\nframes 5";
 
 		static Partida Opciones(string respuestas = null)

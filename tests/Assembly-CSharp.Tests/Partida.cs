@@ -22,6 +22,12 @@ namespace Pruebas
 			Anfitrion.Iniciar(respuestas, escena);
 		}
 
+		// Entrar con una cuenta PRINOTRA desde el arranque (lo que sigue pone sus propios frames).
+		public const string Entrar = "frames 5\nenviar StateManager/GUILoginSelect OnPRINOTRALogin\nframes 5\n"
+			+ "escribir StateManager/GUILoginPRINOTRA/PanelGUI/ContenedorLogin/Usuario jugador\n"
+			+ "escribir StateManager/GUILoginPRINOTRA/PanelGUI/ContenedorLogin/Password x\n"
+			+ "enviar StateManager/GUILoginPRINOTRA OnLogin\n";
+
 		public string Ejecutar(string comandos)
 		{
 			return string.Concat(comandos.Split('\n').Select(c => Anfitrion.Ejecutar(c)));

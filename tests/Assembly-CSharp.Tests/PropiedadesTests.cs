@@ -10,10 +10,7 @@ namespace Pruebas
 	// Las propiedades del login: una de cada tipo, y dos casas más en venta (Chalet por 800 créditos, Mansión por 30 escudos).
 	public class PropiedadesTests
 	{
-		const string APropiedades = "frames 5\nenviar StateManager/GUILoginSelect OnPRINOTRALogin\nframes 5\n"
-			+ "escribir StateManager/GUILoginPRINOTRA/PanelGUI/ContenedorLogin/Usuario jugador\n"
-			+ "escribir StateManager/GUILoginPRINOTRA/PanelGUI/ContenedorLogin/Password x\n"
-			+ "enviar StateManager/GUILoginPRINOTRA OnLogin\nframes 20\nenviar BarraMenu/btnPropiedades OnClick\nframes 20\n"
+		const string APropiedades = Partida.Entrar + "frames 20\nenviar BarraMenu/btnPropiedades OnClick\nframes 20\n"
 			+ "enviar StateManager/GUIPropiedades/PanelGUI/btnCasa OnClick\nframes 5";
 		const string Compra = "StateManager/GUICompraPropiedades/PanelGUI/";
 

@@ -9,10 +9,7 @@ namespace Pruebas
 	// Retos, JugarReto y FinalReto desde el arranque: Login -> Home -> barra de menú "Retos".
 	public class RetosTests
 	{
-		const string Entrar = "frames 5\nenviar StateManager/GUILoginSelect OnPRINOTRALogin\nframes 5\n" +
-			"escribir StateManager/GUILoginPRINOTRA/PanelGUI/ContenedorLogin/Usuario jugador\n" +
-			"escribir StateManager/GUILoginPRINOTRA/PanelGUI/ContenedorLogin/Password clave\n" +
-			"enviar StateManager/GUILoginPRINOTRA OnLogin\nframes 30\nenviar BarraMenu/btnRetos OnClick\nframes 30";
+		const string Entrar = Partida.Entrar + "frames 30\nenviar BarraMenu/btnRetos OnClick\nframes 30";
 
 		// Del versus con un rival elegido hasta el final del partido: gana la jugada 1, pierde la 2 y lanza el balón a la olla
 		const string Jugar = "enviar StateManager/GUISeleccionarRival GoPlayChallenge\nframes 150\nenviar StateManager/GUIAlineacion Continuar\n" +

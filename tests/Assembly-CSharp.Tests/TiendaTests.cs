@@ -11,10 +11,7 @@ namespace Pruebas
 	{
 		const string Listado = "StateManager/GUITiendaObjetos/PanelGUI/PanelItems/ListadoItems/";
 
-		const string Entrar = "frames 5\nenviar StateManager/GUILoginSelect OnPRINOTRALogin\nframes 5\n" +
-			"escribir StateManager/GUILoginPRINOTRA/PanelGUI/ContenedorLogin/Usuario jugador\n" +
-			"escribir StateManager/GUILoginPRINOTRA/PanelGUI/ContenedorLogin/Password clave\n" +
-			"enviar StateManager/GUILoginPRINOTRA OnLogin\nframes 30\n";
+		const string Entrar = Partida.Entrar + "frames 30\n";
 
 		static Partida EnLaTienda(string respuestas = null)
 		{

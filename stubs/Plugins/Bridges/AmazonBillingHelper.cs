@@ -1,7 +1,6 @@
 // Stand-in for the project's Amazon (Kindle) in-app purchase bridge (Java plugin): AmazonBillingHelper.
 // No store is here, so a purchase answers unpaid: the fail method goes to the notification object.
 // Only a test may make the next purchase pay, by setting AmazonBillingHelper.PagoDePrueba.
-using System.Collections.Generic;
 using Newtonsoft.Json;
 using UnityEngine;
 
@@ -11,8 +10,6 @@ public static class AmazonBillingHelper
 
 	static GameObject _objeto;
 	static string _metodoOk, _metodoFallo;
-	static readonly List<string> _ids = new List<string>();
-	static readonly Dictionary<string, AndroidBillingHelper.Product> _productos = new Dictionary<string, AndroidBillingHelper.Product>();
 	static int _pedidos;
 
 	public static bool StoreKitIsReady()
@@ -27,30 +24,11 @@ public static class AmazonBillingHelper
 		_metodoFallo = failMethod;
 	}
 
-	public static void StoreKitAddProductId(string id)
-	{
-		if (!_ids.Contains(id)) _ids.Add(id);
-	}
-
-	public static void StoreKitClear()
-	{
-		_ids.Clear();
-		_productos.Clear();
-	}
-
-	public static void StoreKitFetchProducts()
-	{
-		Debug.Log("[AmazonIAP] StoreKitFetchProducts " + string.Join(",", _ids));
-		foreach (string id in _ids)
-			_productos[id] = new AndroidBillingHelper.Product { id = id, title = id, description = "", price = "--", currency_code = "", cents = 0 };
-	}
-
-	public static AndroidBillingHelper.Product GetProduct(string id)
-	{
-		AndroidBillingHelper.Product p;
-		_productos.TryGetValue(id, out p);
-		return p;
-	}
+	// the catalogue is the Google bridge's: both stand-ins know only the ids they were given
+	public static void StoreKitAddProductId(string id) { AndroidBillingHelper.StoreKitAddProductId(id); }
+	public static void StoreKitClear() { AndroidBillingHelper.StoreKitClear(); }
+	public static void StoreKitFetchProducts() { AndroidBillingHelper.StoreKitFetchProducts(); }
+	public static AndroidBillingHelper.Product GetProduct(string id) { return AndroidBillingHelper.GetProduct(id); }
 
 	public static bool StoreKitPurchaseProduct(string id)
 	{
