@@ -22,6 +22,9 @@ namespace Pruebas
 				Assert.Contains("BarraRecursos/ValorDinero \"1,000\"", v);
 				Assert.Contains("BarraRecursos/ValorNivel \"NIVEL 1\"", v);
 				Assert.Contains("efMail/Burbuja/Numero \"2\"", v);
+				// CargarPropiedades pone en la casa el patio y el coche elegidos (los del login, con sus prefabs por defecto)
+				Assert.Contains("\nCargarPropiedad:Patio\n", v);
+				Assert.Contains("\nCargarPropiedad:Coche\n", v);
 
 				// la tercera vez en la casa pide home/peticionesIniciales: la misión que no conocía es nueva
 				p.Ejecutar("enviar StateManager/GUIPrincipal OnMisiones\nframes 5\nenviar StateManager/GUIMisiones OnCerrar\nframes 100");

@@ -117,6 +117,27 @@ namespace Pruebas
 		}
 
 		[Fact]
+		public void UnEmpateDeCopaSeDecideEnLosPenaltisYElResultadoLosLleva()
+		{
+			// Real Sierra, el rival de la copa, más flojo: falla sus penaltis y la tanda acaba 3-0 sea cual sea el tiro del jugador
+			using (var p = Entrar(ConLiga(l => { l["tocacopa"] = true; l["divisiones"][0]["equipos"][2]["detalles"]["habilidades"] = JObject.Parse("{ 'ataque': 5, 'defensa': 5, 'moral': 5, 'tecnica': 5, 'velocidad': 5 }"); })))
+			{
+				p.Ejecutar("frames 5\nenviar Root_FullScreen/MensajeObtencion OnAceptar\nenviar StateManager/GUILigas OnCambiarPanel 1\nframes 3\nenviar StateManager/GUILigas OnJugar\nframes 80\n"
+					+ "enviar StateManager/GUILigas OnJugar\nframes 10\n" + RetosTests.Jugar + "\nframes 360");
+				string v = p.Ver(), penaltis = "StateManager/JugarReto/PanelGUI/ContenedorPenaltis/";
+				Assert.Contains("ContenedorExito/LabelExito \"TE TOCA LANZAR\"", v);
+				Assert.Contains("ContenedorInferior/LabelOpcion1 \"IZQUIERDA\"", v);
+				Assert.Contains(penaltis + "PenaltisJugador/P2/Ganado", v);
+				Assert.Contains(penaltis + "PenaltisOponente/P2/Perdido", v);
+				p.Ejecutar("enviar StateManager/JugarReto SeleccionarOpcion1\nframes 400");
+				var envio = p.Peticion("copa", "setPartido");
+				Assert.Equal("101_1:1_3:0", PRINOTRA.CryptoManager.Decrypt(envio["resultado"], PRINOTRA.CryptoManager.GlobalKey));
+				Assert.Contains("\"penaltisfavor\":3", envio["acciones"]);
+				Assert.Contains("StateManager/GUIFinalReto/PanelGUI/LabelResultadoFinal \"VICTORIA\"", p.Ver());
+			}
+		}
+
+		[Fact]
 		public void GanadaLaFinalDeCopaSeRecogeSuPremioYVuelveLaLiga()
 		{
 			string copa = "{ 'rondaactual': 2, 'rondastotales': 2, 'partidos': [ [ { 'id1': 1, 'id2': 3, 'r1': 2 }, { 'id1': 5, 'id2': 6, 'r1': 2, 'r2': 1 } ],"

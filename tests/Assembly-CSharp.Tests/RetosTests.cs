@@ -12,7 +12,7 @@ namespace Pruebas
 		const string Entrar = Partida.Entrar + "frames 30\nenviar BarraMenu/btnRetos OnClick\nframes 30";
 
 		// Del versus con un rival elegido hasta el final del partido: gana la jugada 1, pierde la 2 y lanza el balón a la olla
-		const string Jugar = "enviar StateManager/GUISeleccionarRival GoPlayChallenge\nframes 150\nenviar StateManager/GUIAlineacion Continuar\n" +
+		internal const string Jugar = "enviar StateManager/GUISeleccionarRival GoPlayChallenge\nframes 150\nenviar StateManager/GUIAlineacion Continuar\n" +
 			"frames 300\nenviar StateManager/JugarReto SeleccionarOpcion1\nframes 300\nenviar StateManager/JugarReto SeleccionarOpcion2\nframes 400";
 
 		static Partida Retos(string respuestas = null)
