@@ -66,10 +66,9 @@ namespace Juego
 			foreach (JObject e in entradas.Where(x => !((string)x["ruta"]).Contains("/")))
 			{
 				GameObject raiz = objetos[(string)e["ruta"]];
-				Engine.FillSceneFields(raiz);
+				Engine.FillSceneFields(raiz, nulos);
 				if (e["prefab"] != null && (bool)e["prefab"]) Engine.MakePrefab(raiz);
 			}
-			foreach (var n in nulos) n.Item2.SetValue(n.Item1, null);
 			nulos.Clear();
 			foreach (JObject e in entradas.Where(x => !((string)x["ruta"]).Contains("/")))
 				if (e["activo"] == null || (bool)e["activo"])

@@ -367,8 +367,10 @@ namespace UnityEngine
 
 		// ---- scene data: fill the null serialized fields the game's components declare (not the stand-ins' own)
 
-		public static void FillSceneFields(GameObject root)
+		// unassigned: fields the host's table left null on purpose (an unassigned field in a Unity scene)
+		public static void FillSceneFields(GameObject root, ICollection<(object, FieldInfo)> unassigned = null)
 		{
+			leaveNull = unassigned;
 			scene = RootObjects.Append(root).Distinct().SelectMany(r => r.GetComponentsInChildren<Component>(true)).Where(c => !StandIn(c.GetType())).ToList();
 			foreach (var c in root.GetComponentsInChildren<Component>(true))
 				Fill(c, c.transform, 0, new List<Type> { c.GetType() });
@@ -385,13 +387,14 @@ namespace UnityEngine
 
 		// the game's own components that the host put into the scene: a field of such a type points at the one there is
 		static List<Component> scene;
+		static ICollection<(object, FieldInfo)> leaveNull;
 
 		static void Fill(object c, Transform where, int depth, List<Type> path)
 		{
 			foreach (var f in SerializedFields(c.GetType(), c is Component ? typeof(Component) : typeof(object)))
 			{
 				var ft = f.FieldType;
-				if (StandIn(f.DeclaringType) || !(f.GetValue(c) is null)) continue;
+				if (StandIn(f.DeclaringType) || !(f.GetValue(c) is null) || leaveNull != null && leaveNull.Contains((c, f))) continue;
 				if (ft == typeof(string)) f.SetValue(c, "");
 				else if (depth < 4 && ft.IsClass && ft.IsDefined(typeof(SerializableAttribute), false) && !typeof(Object).IsAssignableFrom(ft) && ft.GetConstructor(Type.EmptyTypes) != null && !path.Contains(ft))
 				{
