@@ -3,20 +3,21 @@ using UnityEngine;
 
 /// <summary>
 /// Pantalla de crafting de materiales: una celda (RecetaCrafteableController) por receta de material.
+/// GUIObjetos es la misma pantalla para las recetas de objetos.
 /// </summary>
 public class GUIMateriales : GUIEstadoBase
 {
 	public UITable ListadoRecetas;
 	public GameObject PrefabReceta;
 
-	private bool cargandoDatos;
+	protected bool cargandoDatos;
 	private bool fabricando;
 	private Receta recetaSeleccionada;
 
 	public override void BeginState()
 	{
 		base.BeginState();
-		DatosJugador.ActualizarRecetasMateriales();
+		ActualizarRecetas();
 		cargandoDatos = true;
 		pnFullScreen.MostrarFondo("fondocrafting");
 	}
@@ -28,15 +29,43 @@ public class GUIMateriales : GUIEstadoBase
 		{
 			cargandoDatos = false;
 			MostrarRecetas();
-
-			// El material fabricado no cabe en el inventario: a gestionarlo
-			if (fabricando && DatosJugador.Jugador.resultadoUltimaIncorporacion == ResultadosIncorporacionItemsEspera.NoCupoNinguno)
-			{
-				GestionInventarioController ctrlGestion = (GestionInventarioController)StateManager.Instance.GetStateObject("GUIGestionInventario");
-				ctrlGestion.estadoRetorno = "GUIMateriales";
-				StateManager.Instance.currentState = "GUIGestionInventario";
-			}
+			if (fabricando)
+				ComprobarInventario();
 			fabricando = false;
+		}
+	}
+
+	protected virtual void ActualizarRecetas()
+	{
+		DatosJugador.ActualizarRecetasMateriales();
+	}
+
+	protected virtual IEnumerable<Receta> Recetas()
+	{
+		return DatosJugador.Jugador.recetario.recetasMateriales;
+	}
+
+	protected virtual void Asignar(RecetaCrafteableController ctrl, Receta receta)
+	{
+		ctrl.ControladorObjetos = null;
+		ctrl.ControladorMateriales = this;
+		ctrl.Asignar((RecetaMaterial)receta);
+	}
+
+	// Tipo de lo que se fabrica para DatosJugador.CrearObjeto: 2 material, 1 objeto
+	protected virtual int TipoFabricacion
+	{
+		get { return 2; }
+	}
+
+	// El material fabricado no cabe en el inventario: a gestionarlo
+	protected virtual void ComprobarInventario()
+	{
+		if (DatosJugador.Jugador.resultadoUltimaIncorporacion == ResultadosIncorporacionItemsEspera.NoCupoNinguno)
+		{
+			GestionInventarioController ctrlGestion = (GestionInventarioController)StateManager.Instance.GetStateObject("GUIGestionInventario");
+			ctrlGestion.estadoRetorno = "GUIMateriales";
+			StateManager.Instance.currentState = "GUIGestionInventario";
 		}
 	}
 
@@ -52,14 +81,12 @@ public class GUIMateriales : GUIEstadoBase
 		if (DatosJugador.Jugador.recetario != null)
 		{
 			int contador = 0;
-			foreach (RecetaMaterial receta in DatosJugador.Jugador.recetario.recetasMateriales)
+			foreach (Receta receta in Recetas())
 			{
 				GameObject celda = NGUITools.AddChild(ListadoRecetas.gameObject, PrefabReceta);
 				celda.name = (contador++).ToString("000");
 				RecetaCrafteableController ctrl = celda.GetComponent<RecetaCrafteableController>();
-				ctrl.ControladorObjetos = null;
-				ctrl.ControladorMateriales = this;
-				ctrl.Asignar(receta);
+				Asignar(ctrl, receta);
 			}
 		}
 		ListadoRecetas.repositionNow = true;
@@ -73,14 +100,14 @@ public class GUIMateriales : GUIEstadoBase
 	#region Funciones de Crafteo
 	public void OnFabricar(Receta receta)
 	{
-		DatosJugador.CrearObjeto(receta, 2);
+		DatosJugador.CrearObjeto(receta, TipoFabricacion);
 		cargandoDatos = true;
 		fabricando = true;
 	}
 
 	public void OnComprarYFabricar(Receta receta)
 	{
-		DatosJugador.ComprarYCrearObjeto(receta, 2);
+		DatosJugador.ComprarYCrearObjeto(receta, TipoFabricacion);
 		cargandoDatos = true;
 		fabricando = true;
 	}
