@@ -174,6 +174,20 @@ namespace Pruebas
 		}
 
 		[Fact]
+		public void ElJefeNoGanadoTrasUnTrabajoNoVuelveALasRecompensasDelTrabajo()
+		{
+			using (var p = new Partida())
+			{
+				p.Ejecutar(ACarrera + "\n" + Abrir("Barcelona") + "\n" + Trabajar + "\n" + Siguiente + "\n" + Siguiente + "\n" + Siguiente + "\n" + Siguiente + "\n" + Siguiente
+					+ "\nenviar StateManager/GUIResultadosTrabajo/widgets/vtMejora Aceptar\nframes 10\n" + Trabajar + "\n" + Jefe + "frames 510\nenviar StateManager/GUIFinalReto GoContinuar\nframes 60");
+				Assert.Equal("202", p.Peticion("carrera", "setPartido")["idtrabajo"]);
+				string v = p.Ver();
+				Assert.Contains("GUICiudad/PanelGUI/Titulo \"BARCELONA\"", v);
+				Assert.DoesNotContain("GUIResultadosTrabajo/widgets/vtNormal", v);
+			}
+		}
+
+		[Fact]
 		public void SinEnergiaElTrabajoOfreceRecargarYNoSeHace()
 		{
 			using (var p = new Partida(Respuestas("home/getRecursos", "\"energiaactual\": 10", "\"energiaactual\": 1")))

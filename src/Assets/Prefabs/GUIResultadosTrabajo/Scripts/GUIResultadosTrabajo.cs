@@ -134,7 +134,7 @@ public class GUIResultadosTrabajo : GUIEstadoBase {
 		case EPantallasResultadoTrabajo.EsperaInicial:						
 			Init();
 			
-			if(DatosJugador.Jugador.carrera.ultimaResolucion == null && tipoResultado != ETipoResultadoTrabajo.DesbloqueadoPais)
+			if((DatosJugador.Jugador.carrera.ultimaResolucion == null && tipoResultado != ETipoResultadoTrabajo.DesbloqueadoPais) || tipoResultado == ETipoResultadoTrabajo.JugadoPartidoFinal)
 				return;
 			
 			if(tipoResultado == ETipoResultadoTrabajo.DesbloqueadoPais)
