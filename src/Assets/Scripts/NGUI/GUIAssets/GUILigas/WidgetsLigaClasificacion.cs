@@ -34,6 +34,7 @@ public class WidgetsLigaClasificacion : PanelLiga
 	void CrearTabs()
 	{
 		ClearElementos(grTabs.gameObject);
+		divisionMostrada = 0;
 		
 		float sizeColumnas = 6.00f;
 		float ratio = sizeColumnas/ligaActual.divisiones.Count;
