@@ -93,6 +93,20 @@ namespace Pruebas
 		}
 
 		[Fact]
+		public void SiElServidorNoPagaElPremioVuelveConSuMensajeYNoLoSuma()
+		{
+			string r = ConLiga(l => { l["divisiones"][0]["jornadaactual"] = 3; l["premiospendientes"] = true; });
+			File.WriteAllText(Path.Combine(r, "ligas/setLigaFinalizada.json"), "{ \"estado\": 0, \"error\": { \"codigo\": 7, \"titulo\": \"ERROR\", \"mensaje\": \"No se pudo cobrar el premio\" } }");
+			using (var p = Entrar(r))
+			{
+				p.Ejecutar("enviar StateManager/GUILigas OnCambiarPanel 1\nframes 3\nenviar StateManager/GUILigas OnJugar\nframes 3\nenviar StateManager/GUILigas OnRecoger\nframes 30");
+				Assert.Contains("MensajeBasico/widgetsMensajes/lbMensaje \"No se pudo cobrar el premio\"", p.Ver());
+				Assert.Equal("GUIRetos", StateManager.Instance.currentState);
+				Assert.Equal(1000, DatosJugador.Jugador.recursos.dinero);
+			}
+		}
+
+		[Fact]
 		public void LaCopaMuestraSusRondasSimulaLaOtraEliminatoriaYJuegaLaMia()
 		{
 			using (var p = Entrar(ConLiga(l => l["tocacopa"] = true)))
@@ -213,13 +227,17 @@ namespace Pruebas
 		[Fact]
 		public void AbandonarLaLigaPideConfirmacionYMuestraLaNueva()
 		{
-			using (var p = Entrar())
+			// la liga del club nuevo no tiene la división que se ve
+			string nueva = File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "respuestas/ligas/setAbandonarLiga.json"));
+			using (var p = Entrar(Partida.Respuestas(("ligas/setAbandonarLiga", nueva.Replace("\"iddivision\": 1,", "\"iddivision\": 5,").Replace("\"idmidivision\": 1", "\"idmidivision\": 5")))))
 			{
 				p.Ejecutar("enviar " + Liga + "Temporada OnAbandonar\nframes 3");
 				Assert.Contains("MensajeBasico/widgetsMensajes/lbMensaje \"¿Seguro que quieres abandonar la liga?\"", p.Ver());
 				p.Ejecutar("enviar Root_FullScreen/MensajeBasico OnAceptar\nframes 10");
 				Assert.Equal("3", p.Peticion("ligas", "setAbandonarLiga")["idliga"]);
-				Assert.Contains("StateManager/GUILigas/lbNombreLiga \"Liga Costa\"", p.Ver());
+				string v = p.Ver();
+				Assert.Contains("StateManager/GUILigas/lbNombreLiga \"Liga Costa\"", v);
+				Assert.Contains(Liga + "Clasificacion/grListado/EquipoLiga(Clone)/lbNombre \"Puerto Azul\"", v);
 			}
 		}
 	}

@@ -146,6 +146,7 @@ public class GUILigas : GUIEstadoBase
 		{
 			ColaMensajes.EncolarMensajeBasicoServer(error);
 			OnVolver();
+			return;
 		}
 		lig.premiospendientes = false;
 		lig.tocacopa = false;
