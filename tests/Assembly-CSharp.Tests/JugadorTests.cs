@@ -157,6 +157,20 @@ namespace Pruebas
 		}
 
 		[Fact]
+		public void CerrarUnaVisitaVuelveALosFansYCerrarLosFansALaCasa()
+		{
+			using (var p = EnHome(Principal + "OnFans\nframes 10\nenviar StateManager/GUIFans/PanelGUI/grFans/2 OnVisitar\nframes 15"))
+			{
+				p.Ejecutar("enviar StateManager/GUIPrincipalVisitas OnCerrar\nframes 30");
+				Assert.Equal("GUIFans", StateManager.Instance.currentState);
+				Assert.Contains("StateManager/GUIFans/PanelGUI/grFans/2/nombre \"Ana\"", p.Ver());
+				Assert.Single(p.Ver().Split('\n'), l => l == "Loft");   // la casa del jugador, ya sin la del fan
+				p.Ejecutar("enviar StateManager/GUIFans OnCerrar\nframes 5");
+				Assert.Equal("GUIPrincipal", StateManager.Instance.currentState);
+			}
+		}
+
+		[Fact]
 		public void RetarAUnFanLlevaAlRetoContraEl()
 		{
 			using (var p = EnHome(Principal + "OnFans"))

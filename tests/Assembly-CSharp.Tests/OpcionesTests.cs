@@ -50,6 +50,35 @@ namespace Pruebas
 		}
 
 		[Fact]
+		public void LosFansSeVenDesdeOpcionesVuelvenAlMenuYSuVisitaVaACasa()
+		{
+			using (var p = Opciones())
+			{
+				const string fans = "enviar StateManager/GUIOpciones OnFans\nframes 10";
+				p.Ejecutar(fans);
+				Assert.Contains("StateManager/GUIFans/PanelGUI/grFans/3/nombre \"Luis\"", p.Ver());
+				p.Ejecutar("enviar StateManager/GUIFans OnCerrar\nframes 5");
+				Assert.Equal("GUIOpciones", StateManager.Instance.currentState);
+				p.Ejecutar(fans + "\nenviar StateManager/GUIFans/PanelGUI/grFans/2 OnVisitar\nframes 40");
+				Assert.Contains("GUIPrincipalVisitas/PanelGUI/lbTitulo \"VISITA A ANA\"", p.Ver());
+			}
+		}
+
+		[Fact]
+		public void UnaVisitaQueElServidorRechazaAvisaYLlevaALosFansDeOpciones()
+		{
+			string r = Partida.Respuestas(("fans/getDatosVisita", "{ \"estado\": 0, \"error\": { \"codigo\": 3, \"titulo\": \"Visita\", \"mensaje\": \"No se pudo visitar\" } }"));
+			using (var p = new Partida(r))
+			{
+				p.Ejecutar(Partida.Entrar + "frames 30\nenviar StateManager/GUINews OnCerrar\nframes 10\nenviar StateManager/GUIPrincipal OnFans\nframes 10\n"
+					+ "enviar StateManager/GUIFans/PanelGUI/grFans/2 OnVisitar\nframes 40");
+				Assert.Equal("Opciones", StateManager.loadedLevelName);
+				Assert.Contains("MensajeBasico/widgetsMensajes/lbMensaje \"No se pudo visitar\"", p.Ver());
+				Assert.Contains("StateManager/GUIFans/PanelGUI/grFans/2/nombre \"Ana\"", p.Ver());
+			}
+		}
+
+		[Fact]
 		public void MiCuentaCambiaSonidoEIdiomaBorraLaCacheYCierraLaSesion()
 		{
 			using (var p = Opciones())

@@ -109,7 +109,7 @@ public class GUIPrincipalVisitas : GUIEstadoBase, IScrollCasa
     public void OnCerrar()
     {        
         PlayerPrefs.SetString("StateManager_InitialState", "GUIFans");
-        StateManager.Instance.LoadLevel("Home");
+        StateManager.Instance.LoadLevelForced("Home");
     }
     
     #region IScrollCasa

@@ -6,6 +6,7 @@ public class GUIFans : GUIEstadoBase {
 
 	public UIGrid grFans;
 	public GameObject PrefabFan;
+	public string EstadoRetorno;
 
 	private bool cargando = false;
 
@@ -39,6 +40,11 @@ public class GUIFans : GUIEstadoBase {
 		}
 	}
 
+	public void OnCerrar ()
+	{
+		StateManager.Instance.currentState = EstadoRetorno;
+	}
+
 	public class FilaFan : MonoBehaviour {
 
 		public Fan fan;
@@ -53,7 +59,7 @@ public class GUIFans : GUIEstadoBase {
 		void OnVisitar ()
 		{
 			PlayerPrefs.SetInt ("idpersonaje_fan_visitar", fan.idpersonaje);
-			StateManager.Instance.currentState = "GUIPreparandoVisita";
+			Tip.GotoSeccion ("Home", "GUIPreparandoVisita", string.Empty);
 		}
 
 		void OnRetar ()
