@@ -119,13 +119,15 @@ namespace Pruebas
 			{
 				p.Ejecutar(Casa + "\nenviar StateManager/GUIPrincipal OnMisiones\nframes 5");
 				Assert.Contains("GUIMisiones/PanelGUI/tbListado/11/widgets/lbTitulo \"Lee tu correo\"", p.Ver());
+				// cada fila tiene su propio bloque de recompensas
+				Assert.Contains("GUIMisiones/PanelGUI/tbListado/11/widgets/widgetsRecompensas/Creditos/lbCreditos \"+100\"", p.Ver());
 
 				// leer un mensaje completa la misión: el servidor lo avisa y el juego pide cuáles
 				p.Ejecutar($"enviar StateManager/GUIMisiones OnCerrar\nframes 5\nenviar StateManager/GUIPrincipal OnMail\nframes 5\nenviar {Mail}ListadoMails/1 OnClick\nframes 40");
 				Assert.Contains(p.Peticiones, x => x["task"] == "getEstadoMision");
 				string v = p.Ver();
 				Assert.Contains("MensajeObtencion/widgets/lbTitulo \"Lee tu correo\"", v);
-				Assert.Contains("widgetsRecompensas/lbCreditos \"+100\"", v);
+				Assert.Contains("MensajeObtencion/widgets/widgetsRecompensas/Creditos/lbCreditos \"+100\"", v);
 				Assert.Contains("BarraRecursos/ValorDinero \"1,100\"", v);
 
 				p.Ejecutar("enviar Root_FullScreen/MensajeObtencion OnCancelar\nframes 10\nenviar StateManager/GUIMail OnCerrar\nframes 5\nenviar StateManager/GUIPrincipal OnMisiones\nframes 5");

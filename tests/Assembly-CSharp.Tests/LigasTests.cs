@@ -138,6 +138,27 @@ namespace Pruebas
 		}
 
 		[Fact]
+		public void UnPremioDeLigaQueSubeDeNivelMuestraLaSubidaYLosPuntosARepartir()
+		{
+			string r = ConLiga(l => { l["divisiones"][0]["jornadaactual"] = 3; l["premiospendientes"] = true; });
+			string fichero = Path.Combine(r, "ligas/setLigaFinalizada.json");
+			File.WriteAllText(fichero, File.ReadAllText(fichero).Replace("\"nivelsubido\": 0", "\"nivelsubido\": 2").Replace("\"nivel\": 1", "\"nivel\": 2").Replace("\"hpuntos\": 0", "\"hpuntos\": 3"));
+			using (var p = Entrar(r))
+			{
+				const string subida = "StateManager/GUISubidaNivel/PanelGUI/";
+				p.Ejecutar("enviar StateManager/GUILigas OnCambiarPanel 1\nframes 3\nenviar StateManager/GUILigas OnJugar\nframes 3\nenviar StateManager/GUILigas OnRecoger\nframes 30");
+				string v = p.Ver();
+				Assert.Contains(subida + "vtNormal/lbNivelSubido \"NIVEL 2\"", v);
+				Assert.Contains(subida + "vtNormal/btnSiguiente", v);
+				p.Ejecutar("enviar StateManager/GUISubidaNivel OnContinuar\nframes 10");
+				Assert.Contains(subida + "vtMejora/lbPuntos \"+3\"", p.Ver());
+				p.Ejecutar($"enviar {subida}vtMejora AumentarAtaque\nenviar {subida}vtMejora Aceptar\nframes 10");
+				Assert.StartsWith("{\"ataque\":1,", p.Peticion("skills", "setPuntos")["puntos"]);
+				Assert.Equal("GUILigas", StateManager.Instance.currentState);
+			}
+		}
+
+		[Fact]
 		public void GanadaLaFinalDeCopaSeRecogeSuPremioYVuelveLaLiga()
 		{
 			string copa = "{ 'rondaactual': 2, 'rondastotales': 2, 'partidos': [ [ { 'id1': 1, 'id2': 3, 'r1': 2 }, { 'id1': 5, 'id2': 6, 'r1': 2, 'r2': 1 } ],"

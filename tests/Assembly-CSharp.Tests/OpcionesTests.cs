@@ -108,8 +108,8 @@ namespace Pruebas
 				Assert.Equal("REGALO", p.Peticion("cupones", "setCanjearCupon")["codigo"]);
 				string ver = p.Ver();
 				Assert.Contains("MensajeObtencion/widgets/lbTitulo \"Código canjeado\"", ver);
-				Assert.Contains("widgetsRecompensas/lbEscudos \"+5\"", ver);
-				Assert.Contains("widgetsRecompensas/lbCreditos \"+100\"", ver);
+				Assert.Contains("widgetsRecompensas/Escudos/lbEscudos \"+5\"", ver);
+				Assert.Contains("widgetsRecompensas/Creditos/lbCreditos \"+100\"", ver);
 				Assert.Contains("PanelCodigo/inCodigo []", ver);
 			}
 		}

@@ -82,11 +82,16 @@ namespace Pruebas
 				p.Ejecutar("enviar StateManager/GUIRetos GoTorneos\nframes 10");
 				Assert.Contains("grListado/000/widgets/lbNombre \"Torneo de Otoño\"", p.Ver());
 				Assert.Contains("goBotonJugar/lbBotonJugar \"RECOGER\"", p.Ver());
+				Assert.Contains("grListado/000/widgets/dtARecoger/brTusPremios/Escudos/lbEscudos \"+5\"", p.Ver());
 				p.Ejecutar("enviar StateManager/GUISeleccionarTorneo OnJugar\nframes 10");
 				Assert.Equal("6", p.Peticion("torneos", "setTorneoFinalizado")["idtorneo"]);
 				Assert.Contains("lbMensaje \"Premio del torneo recogido\"", p.Ver());
 				p.Ejecutar("enviar StateManager/GUISeleccionarTorneo/PanelGUI/Listado/grListado/000 OnPremios\nframes 5");
-				Assert.Contains("StateManager/GUIPremiosTorneo/PanelGUI/tbListado/1/widgets/lbRango \"puestos 1 a 3\"", p.Ver());
+				string premios = p.Ver();
+				Assert.Contains("StateManager/GUIPremiosTorneo/PanelGUI/tbListado/1/widgets/lbRango \"puestos 1 a 3\"", premios);
+				Assert.Contains("tbListado/1/widgets/rRecompensas/Creditos/lbCreditos \"+500\"", premios);
+				Assert.Contains("tbListado/2/widgets/rRecompensas/Fama/lbFama \"+10\"", premios);
+				Assert.DoesNotContain("tbListado/2/widgets/rRecompensas/Escudos", premios);
 				p.Ejecutar("enviar StateManager/GUIPremiosTorneo OnVolver\nframes 5\nenviar StateManager/GUISeleccionarTorneo OnJugar\nframes 10");
 				Assert.Equal("7", p.Peticion("torneos", "getRivales")["idtorneo"]);
 				Assert.Contains("Celda1/LabelPosicion \"POSICIÓN: 4º\"", p.Ver());
@@ -174,7 +179,11 @@ namespace Pruebas
 					"enviar StateManager/GUISeleccionarTorneo OnSeleccionarTorneo 0\nenviar StateManager/GUISeleccionarTorneo OnJugar\nframes 10\nenviar StateManager/GUIMenuRival SelectRival1\nframes 40\n" +
 					Jugar + "\nenviar StateManager/JugarReto OnBalonALaOlla\nframes 500");
 				Assert.Equal("7", p.Peticion("torneos", "setPartido")["idtorneo"]);
-				Assert.Contains("ExtraTorneo/LabelPuntosTorneo \"12\"", p.Ver());
+				string estadisticas = p.Ver(), torneo = "ExtraTorneo/EstadisticasTorneo/";
+				Assert.Contains("ExtraTorneo/LabelPuntosTorneo \"12\"", estadisticas);
+				Assert.Contains(torneo + "PaginaVictoria/spResultado <victoria>", estadisticas);
+				Assert.Matches(torneo + "PaginaVictoriasTotales/LabelDesc \".* \\(5\\)\"", estadisticas);
+				Assert.Contains(torneo + "PaginaVictoriasTotales/LabelPuntos \"+5\"", estadisticas);
 				p.Ejecutar("enviar StateManager/GUIFinalReto GoContinuar\nframes 200");
 				string ver = p.Ver();
 				Assert.Contains("plCambiosTorneo/lbNombreTorneo \"Torneo de Invierno\"", ver);
