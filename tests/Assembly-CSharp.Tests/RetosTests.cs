@@ -156,6 +156,7 @@ namespace Pruebas
 				Assert.Contains("EstrellasAcierto/E3 <estrella_verde>", ver);
 				p.Ejecutar("enviar StateManager/GUIFinalReto GoDetallesOponente\nframes 10");
 				Assert.Contains("StateManager/GUIDetallesJugador/PanelGUI/Ventana/LabelTituloVentana \"RIVAL DOS\"", p.Ver());
+				Assert.DoesNotContain("[*", p.Ver());   // todos sus textos están en el diccionario (el título "Equipo" del rival)
 				p.Ejecutar("enviar StateManager/GUIDetallesJugador OnCerrar\nframes 10\nenviar StateManager/GUIFinalReto GoContinuar\nframes 30");
 				Assert.Contains("plSubidaNivel/lbNivelSubido \"NIVEL 2\"", p.Ver());
 				p.Ejecutar("enviar StateManager/GUIExtrasFinalReto OnContinuar\nframes 10");
