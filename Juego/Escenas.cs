@@ -14,7 +14,8 @@ namespace Juego
 	//                    "componentes": { "Tipo": { "campo": valor, ... } } } ],
 	//     "recursos": { "ruta/de/Resources": "@RutaDelObjeto" }, "incluir": [ "comun" ] }
 	// "incluir" añade los objetos de otros ficheros de la carpeta (partes comunes o partes de una escena grande);
-	// los padres se crean antes que sus hijos, vengan del fichero que vengan.
+	// los padres se crean antes que sus hijos, vengan del fichero que vengan. Una entrada con la ruta de un objeto ya
+	// incluido le añade o cambia componentes y campos (lo que en Unity cambia la escena de una parte compartida).
 	// Un valor "@ruta" es una referencia a un objeto de la escena (o a su componente del tipo del campo);
 	// un objeto JSON crea una instancia de la clase del campo. Lo que queda a null lo rellena Engine.FillSceneFields,
 	// salvo un null escrito en la tabla (un campo sin asignar en la escena de Unity).
@@ -37,6 +38,7 @@ namespace Juego
 				foreach (JToken parte in escena["incluir"])
 					entradas.AddRange(JObject.Parse(File.ReadAllText(Path.Combine(Carpeta, parte + ".json")))["objetos"].Cast<JObject>());
 			entradas.AddRange(escena["objetos"].Cast<JObject>());
+			entradas = entradas.GroupBy(e => (string)e["ruta"]).Select(g => g.Aggregate((a, b) => { a.Merge(b); return a; })).ToList();
 			entradas = entradas.OrderBy(e => ((string)e["ruta"]).Count(c => c == '/')).ToList();
 
 			foreach (JObject e in entradas)

@@ -38,6 +38,24 @@ namespace Pruebas
 		}
 
 		[Fact]
+		public void CadaSeccionLlevaLaBarraDeMenuEnteraYMarcaSuBoton()
+		{
+			using (var p = new Partida())
+			{
+				p.Ejecutar(Login);
+				// cada sección se deja por su propia barra (escenas/barra_menu.json), la de la sección anterior
+				foreach (string seccion in new[] { "Tienda", "Carrera", "Crafting", "Propiedades", "Opciones", "Retos", "Home" })
+				{
+					p.Ejecutar("enviar BarraMenu/btn" + seccion + " OnClick\nframes 30");
+					Assert.Equal(seccion, StateManager.loadedLevelName);
+					Assert.Equal(seccion, p.Objeto("BarraMenu").GetComponent<BarraMenuBehavior>().opcionActual.ToString());
+					Assert.Equal(1f, p.Objeto("BarraMenu/btn" + seccion + "/Label").GetComponent<UILabel>().alpha);
+					Assert.Contains("BarraMenu/btnCrafting/Label \"Taller\"", p.Ver());
+				}
+			}
+		}
+
+		[Fact]
 		public void ElBonusDiarioMuestraLosDiasYRecogeElDeHoy()
 		{
 			string login = File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "respuestas/registro/setLogin.json"));
