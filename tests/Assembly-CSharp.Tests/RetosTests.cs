@@ -129,16 +129,21 @@ namespace Pruebas
 		}
 
 		[Fact]
-		public void SinEscudosParaLaOllaSeAbreLaTienda()
+		public void SinEscudosParaLaOllaSeAbreLaTiendaConLosPaquetesYSeCierra()
 		{
-			string r = Partida.Respuestas(Cambio("home/getRecursos", j => j["datos"]["escudos"] = 0));
-			using (var p = Retos(r))
+			string r = Partida.Respuestas(Cambio("home/getRecursos", j => j["datos"]["escudos"] = 0),
+				Cambio("tienda/getCatalogoEscudos", j => j["datos"][0]["escudos"] = 250));
+			using (var p = new Partida(r))
 			{
-				p.Ejecutar("enviar StateManager/GUIRetos GoRetos\nframes 5\nenviar StateManager/GUISeleccionarRival GoSelectRival\nframes 10\n" +
+				// la tienda de escudos de la sección Tienda pide los productos a la de la plataforma; la de la olla los lista luego
+				p.Ejecutar(Partida.Entrar + "frames 30\nenviar BarraMenu/btnTienda OnClick\nframes 40\nenviar StateManager/GUITienda OnComprarEscudos\nframes 10\n" +
+					"enviar BarraMenu/btnRetos OnClick\nframes 30\nenviar StateManager/GUIRetos GoRetos\nframes 5\nenviar StateManager/GUISeleccionarRival GoSelectRival\nframes 10\n" +
 					"enviar StateManager/GUIMenuRival SelectRival1\nframes 40\n" + Jugar);
 				Assert.Contains("BalonALaOlla/LabelBoton \"COMPRAR ESCUDOS\"", p.Ver());
-				p.Ejecutar("enviar StateManager/JugarReto OnBalonALaOlla\nframes 5");
-				Assert.Contains("StateManager/JugarReto/PanelGUI/VentanaCompra", p.Ver());
+				p.Ejecutar("enviar StateManager/JugarReto OnBalonALaOlla\nframes 40");
+				Assert.Contains("StateManager/JugarReto/PanelGUI/VentanaCompra/tbElementos/0000000250/lbCantidad \"250\"", p.Ver());
+				p.Ejecutar("enviar StateManager/JugarReto/PanelGUI/VentanaCompra OnCerrar\nframes 5");
+				Assert.DoesNotContain("VentanaCompra", p.Ver());
 				Assert.DoesNotContain(p.Peticiones, q => q.GetValueOrDefault("task") == "setPartido");
 			}
 		}
