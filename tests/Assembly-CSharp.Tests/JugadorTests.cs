@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using Newtonsoft.Json.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -54,6 +55,20 @@ namespace Pruebas
 				Assert.Equal("7", p.Peticion("equipamiento", "setRomperObjeto")["idobjeto"]);
 				Assert.Contains("MensajeObtencion/widgets/lbMensaje \"Has vendido Camiseta Roja\"", p.Ver());
 				Assert.DoesNotContain("ListadoItems/7", p.Ver());
+			}
+		}
+
+		[Fact]
+		public void UnObjetoDeNivelSuperiorSeListaBloqueadoYNoCortaLaLista()
+		{
+			var equipo = JObject.Parse(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "respuestas/equipamiento/getEquipamiento.json")));
+			equipo["datos"]["objetos"][6]["nivel"] = 6;   // la camiseta 7
+			using (var p = EnHome(Principal + "OnJugador", Partida.Respuestas(("equipamiento/getEquipamiento", equipo.ToString()))))
+			{
+				p.Ejecutar($"enviar {Equipar} MostrarItemsCamiseta\nframes 5");
+				Assert.Contains($"{Equipar}/Lista/ListadoItems/7/widgets/lbNivelMinimoRequerido \"NIVEL 6\"", p.Ver());
+				Assert.False(p.Objeto($"{Equipar}/Lista/ListadoItems/7/widgets/btnEquipar").GetComponent<UIImageButton>().isEnabled);
+				Assert.Contains($"{Equipar}/Lista/ListadoItems/8/widgets/lbNombre \"Camiseta Rota\"", p.Ver());
 			}
 		}
 
