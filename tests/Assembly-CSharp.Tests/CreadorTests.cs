@@ -11,14 +11,15 @@ namespace Pruebas
 	{
 		const string Nombre = "escribir StateManager/GUIDatosPersonaje/PanelGUI/LabelNombreJugadorInput ";
 		const string Crear = "frames 5\nenviar StateManager/GUILoginSelect OnCrearPersonaje\nframes 10\n";
-		const string HastaLaFirma = "enviar StateManager/GUICreadorPersonajes OnCambiarCabeza 2\nenviar StateManager/GUICreadorPersonajes OnCambiarColorPiel 1\n"
+		const string HastaLaPosicion = "enviar StateManager/GUICreadorPersonajes OnCambiarCabeza 2\nenviar StateManager/GUICreadorPersonajes OnCambiarColorPiel 1\n"
 			+ "enviar StateManager/GUICreadorPersonajes OnCambiarRopa 1\nframes 5\nenviar StateManager/GUICreadorPersonajes OnAceptar\nframes 10\n"
-			+ Nombre + "Maximiliano Fernandez\nenviar StateManager/GUIDatosPersonaje SeleccionarMedioCentral True\nframes 5\n"
-			+ "enviar Root_FullScreen/MensajeSelector/Lista/tbOpciones/7 OnClick\nframes 5\nenviar StateManager/GUIDatosPersonaje OnAceptar\nframes 5\n"
+			+ Nombre + "Maximiliano Fernandez\nenviar StateManager/GUIDatosPersonaje SeleccionarMedioCentral True\nframes 5\n";
+		const string DeLaPosicionALaFirma = "enviar StateManager/GUIDatosPersonaje OnAceptar\nframes 5\n"
 			+ "enviar StateManager/GUISeleccionarLiga/PanelGUI/PageController/PageContainer/Page_0000/Element_0002 OnClick\n"
 			+ "enviar StateManager/GUISeleccionarLiga OnAceptar\nframes 5\n"
 			+ "enviar StateManager/GUIEquipoInicial/PanelGUI/PanelOfertaMultiple/Oferta2 OnClick\nenviar StateManager/GUIEquipoInicial OnAceptar\nframes 5\n"
 			+ "enviar StateManager/GUIFirmaContrato OnAceptar\nframes 30";
+		const string HastaLaFirma = HastaLaPosicion + DeLaPosicionALaFirma;
 
 		[Fact]
 		public void CreaElJugadorDesdeElArranqueYEntraEnHomeConLoElegido()
@@ -28,13 +29,16 @@ namespace Pruebas
 				var escenas = new List<string>();
 				var cargar = Engine.SceneLoader;
 				Engine.SceneLoader = n => { escenas.Add(n); cargar(n); };
-				p.Ejecutar(Crear + HastaLaFirma);
+				// el creador va sin selector de dorsal: no se ve un número que no se envía
+				p.Ejecutar(Crear + HastaLaPosicion);
+				Assert.Contains("LabelPosicionJugadorInput \"MEDIO CENTRO\"\n", p.Ver());
+				p.Ejecutar(DeLaPosicionALaFirma);
 
 				Assert.Equal("2", p.Peticion("registro", "getOfertasIniciales")["idliga"]);
 				var enviado = p.Peticion("registro", "setPersonajeAnonimo");
 				Assert.Equal(("3", "2", "2"), (enviado["cabeza"], enviado["piel"], enviado["conjuntoropa"]));
 				// el nombre se corta en MaxCaracteresNombre (20)
-				Assert.Equal(("MAXIMILIANO FERNANDE", "8", "12"), (enviado["nombre"], enviado["idposicion"], enviado["idequipo"]));
+				Assert.Equal(("MAXIMILIANO FERNANDE", "8", "12", "10"), (enviado["nombre"], enviado["idposicion"], enviado["idequipo"], enviado["dorsal"]));
 				Assert.Equal(new[] { "LoadScene", "CreadorPersonaje", "LoadScene", "Home" }, escenas.FindAll(n => n != "Prensa_1").GetRange(0, 4));
 			}
 		}
