@@ -50,10 +50,14 @@ namespace Pruebas
 		}
 
 		[Fact]
-		public void LosFansSeVenDesdeOpcionesVuelvenAlMenuYSuVisitaVaACasa()
+		public void LasNoticiasYLosFansSeVenDesdeOpcionesVuelvenAlMenuYUnaVisitaVaACasa()
 		{
 			using (var p = Opciones())
 			{
+				p.Ejecutar("enviar StateManager/GUIOpciones OnNews\nframes 10");
+				Assert.Contains("StateManager/GUINews/PanelGUI/Noticia1/Titulo \"Empieza la liga\"", p.Ver());
+				p.Ejecutar("enviar StateManager/GUINews OnCerrar\nframes 5");
+				Assert.Equal("GUIOpciones", StateManager.Instance.currentState);
 				const string fans = "enviar StateManager/GUIOpciones OnFans\nframes 10";
 				p.Ejecutar(fans);
 				Assert.Contains("StateManager/GUIFans/PanelGUI/grFans/3/nombre \"Luis\"", p.Ver());
