@@ -32,6 +32,15 @@ namespace Juego
 		{
 			string[] p = linea.Trim().Split(' ');
 			string resto = p.Length > 1 ? linea.Trim().Substring(p[0].Length + 1) : "";
+			try
+			{
+				return Ejecutar(p, resto);
+			}
+			catch (ArgumentException e) { return e.Message + "\n"; }
+		}
+
+		static string Ejecutar(string[] p, string resto)
+		{
 			switch (p[0])
 			{
 				case "frames": Engine.Frames(int.Parse(p[1])); return "";
@@ -45,6 +54,7 @@ namespace Juego
 				case "escena": Application.LoadLevel(resto); return "";
 				case "estado": StateManager.Instance.currentState = resto; return "";
 				case "pulsar": Engine.PressButton(resto); return "";
+				case "teclear": Engine.TypeInField(p[1].Replace('_', ' '), resto.Substring(p[1].Length).TrimStart()); return "";
 				default: return "comando desconocido: " + p[0] + "\n";
 			}
 		}
@@ -104,6 +114,7 @@ namespace Juego
 			if (input != null) sb.Append(" [" + input.text + "]");
 			UISprite sprite = t.GetComponent<UISprite>();
 			if (sprite != null && !string.IsNullOrEmpty(sprite.spriteName)) sb.Append(" <" + sprite.spriteName + ">");
+			sb.Append(Engine.Drawn(t.gameObject));
 			sb.Append('\n');
 			foreach (Transform hijo in t)
 				Ver(hijo, ruta + "/" + hijo.name, sb);

@@ -2,16 +2,19 @@ using System;
 
 namespace Juego
 {
-	// dotnet run --project Juego [-- --respuestas DIR]: arranca el juego y lee comandos de la entrada estándar.
+	// dotnet run --project Juego [-- --respuestas DIR] [--escena NOMBRE]: arranca el juego y lee comandos de la entrada estándar.
 	public static class Program
 	{
 		public static int Main(string[] args)
 		{
-			string respuestas = null;
+			string respuestas = null, escena = "Preloader";
 			for (int i = 0; i + 1 < args.Length; i++)
+			{
 				if (args[i] == "--respuestas") respuestas = args[i + 1];
+				if (args[i] == "--escena") escena = args[i + 1];
+			}
 
-			Anfitrion.Iniciar(respuestas);
+			Anfitrion.Iniciar(respuestas, escena);
 			string linea;
 			while ((linea = Console.ReadLine()) != null)
 			{

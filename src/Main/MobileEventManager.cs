@@ -13,6 +13,7 @@ public class MobileEventManager : MonoBehaviour {
 
         UpdateSessionCounter();
         PRINOTRA.PushMsgManager.Init();
+        Application.RegisterLogCallback(PRINOTRADebug.LogCallback);
         GlobalEnable = true;
 		
         Debug.Log("Mobile event manager init!");

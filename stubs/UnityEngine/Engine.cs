@@ -21,6 +21,10 @@ namespace UnityEngine
 		static readonly List<(string name, bool additive, AsyncOperation op)> loads = new List<(string, bool, AsyncOperation)>();
 		internal static readonly Dictionary<string, Object> resources = new Dictionary<string, Object>();
 		internal static readonly List<string> pressed = new List<string>();
+		static readonly Dictionary<string, string> typed = new Dictionary<string, string>();
+		static readonly Dictionary<GameObject, string> drawn = new Dictionary<GameObject, string>();
+		static GameObject drawing;	// the object whose OnGUI runs
+		internal static string label;	// the last label it drew
 		internal static GameObject adding;
 		internal static bool inFrame;
 		internal static int frameCount;
@@ -28,6 +32,8 @@ namespace UnityEngine
 		public static GameObject[] RootObjects => objects.Where(g => g.transform.parent is null && !g.prefab).ToArray();
 		public static void RegisterResource(string path, Object asset) => resources[path] = asset;
 		public static void PressButton(string text) => pressed.Add(text);
+		public static void TypeInField(string label, string text) => typed[label] = text;
+		public static string Drawn(GameObject go) => drawn.TryGetValue(go, out var s) ? s : "";
 
 		public static void Frames(int n) { for (int i = 0; i < n; i++) Frame(); }
 		public static void Frame()
@@ -47,7 +53,10 @@ namespace UnityEngine
 					if (!c.done && c.stepped != frameCount && Ready(c)) Step(c);
 				coroutines.RemoveAll(c => c.done);
 				Each("LateUpdate");
-				Each("OnGUI");
+				drawn.Clear();
+				foreach (var m in behaviours.ToArray())
+					if (m.on && m.started && m) { drawing = m.go; label = null; Call(m, "OnGUI"); }
+				drawing = null;
 				while (toDestroy.Count > 0)
 				{
 					var list = toDestroy.ToArray();
@@ -66,6 +75,15 @@ namespace UnityEngine
 			Input.KeysDown.Clear();
 		}
 
+		internal static void Draw(string control) { if (drawing) drawn[drawing] = Drawn(drawing) + control; }
+		internal static string Field(string text)
+		{
+			if (label != null && typed.Remove(label, out var t)) text = t;
+			label = null;
+			Draw(" [" + text + "]");
+			return text;
+		}
+
 		static void Each(string method)
 		{
 			foreach (var m in behaviours.ToArray())
@@ -76,8 +94,9 @@ namespace UnityEngine
 		{
 			foreach (var g in objects.ToArray()) if (g.transform.parent is null) DestroyNow(g);
 			objects.Clear(); behaviours.Clear(); coroutines.Clear(); toDestroy.Clear(); loads.Clear();
-			resources.Clear(); pressed.Clear();
+			resources.Clear(); pressed.Clear(); typed.Clear(); drawn.Clear();
 			SceneLoader = null;
+			Application.logCallback = null;
 			Time.time = 0; Time.deltaTime = 0; frameCount = 0;
 			PlayerPrefs.data = new Dictionary<string, string>();
 			Input.KeysDown.Clear(); Input.TouchList.Clear();
@@ -143,7 +162,7 @@ namespace UnityEngine
 			{
 				if (mi.Invoke(m, args) is IEnumerator routine) m.StartCoroutine(routine);
 			}
-			catch (TargetInvocationException e) { Debug.LogError(e.InnerException); }
+			catch (TargetInvocationException e) { Debug.LogException(e.InnerException); }
 			catch (Exception e) { Debug.LogError(e); }
 		}
 
@@ -200,7 +219,7 @@ namespace UnityEngine
 			c.stepped = frameCount;
 			bool more = false;
 			try { more = c.routine.MoveNext(); }
-			catch (Exception e) { Debug.LogError(e); }
+			catch (Exception e) { Debug.LogException(e); }
 			if (!more)
 			{
 				c.done = true;

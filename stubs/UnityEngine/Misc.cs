@@ -28,6 +28,11 @@ namespace UnityEngine
 		public static AsyncOperation LoadLevelAdditiveAsync(string name) { var op = new AsyncOperation(); Engine.LoadLevel(name, true, op); return op; }
 		public static void OpenURL(string url) => Console.Out.WriteLine("OpenURL: " + url);
 		public static void Quit() => Console.Out.WriteLine("Application.Quit");
+
+		// every Debug.Log*, and each exception a script throws (LogType.Exception, with its stack), goes to the one handler
+		public delegate void LogCallback(string condition, string stackTrace, LogType type);
+		internal static LogCallback logCallback;
+		public static void RegisterLogCallback(LogCallback handler) => logCallback = handler;
 	}
 
 	public static class Time
@@ -71,9 +76,19 @@ namespace UnityEngine
 	public static class Debug
 	{
 		public static bool isDebugBuild => false;
-		public static void Log(object message) => Console.Out.WriteLine(message);
-		public static void LogWarning(object message) => Console.Out.WriteLine("Warning: " + message);
-		public static void LogError(object message) => Console.Out.WriteLine("Error: " + message);
+		public static void Log(object message) => Write("", message, LogType.Log);
+		public static void LogWarning(object message) => Write("Warning: ", message, LogType.Warning);
+		public static void LogError(object message) => Write("Error: ", message, LogType.Error);
+		public static void LogException(Exception exception)
+		{
+			Console.Out.WriteLine("Error: " + exception);
+			Application.logCallback?.Invoke(exception.GetType().Name + ": " + exception.Message, exception.StackTrace, LogType.Exception);
+		}
+		static void Write(string prefix, object message, LogType type)
+		{
+			Console.Out.WriteLine(prefix + message);
+			Application.logCallback?.Invoke("" + message, new System.Diagnostics.StackTrace(2).ToString(), type);
+		}
 		public static void DrawLine(Vector3 start, Vector3 end, Color color) { }
 	}
 
@@ -116,7 +131,8 @@ namespace UnityEngine
 
 	public sealed class GUILayoutOption { }
 
-	// IMGUI draws nothing; Button(text) is true once after Engine.PressButton(text).
+	// IMGUI draws nothing but keeps what each object's last OnGUI drew (Engine.Drawn): a label "text", a field [text], a button (text).
+	// Button(text) is true once after Engine.PressButton(text); the field after a label gives once the text of Engine.TypeInField(label, text).
 	public static class GUILayout
 	{
 		public static void BeginArea(Rect screenRect, GUIStyle style) { }
@@ -129,10 +145,10 @@ namespace UnityEngine
 		public static void EndVertical() { }
 		public static void FlexibleSpace() { }
 		public static void Space(float pixels) { }
-		public static void Label(string text, params GUILayoutOption[] options) { }
-		public static bool Button(string text, params GUILayoutOption[] options) => Engine.pressed.Remove(text);
-		public static string TextField(string text, params GUILayoutOption[] options) => text;
-		public static string TextArea(string text, params GUILayoutOption[] options) => text;
+		public static void Label(string text, params GUILayoutOption[] options) { Engine.Draw(" \"" + text + "\""); Engine.label = text.Trim(); }
+		public static bool Button(string text, params GUILayoutOption[] options) { Engine.Draw(" (" + text + ")"); return Engine.pressed.Remove(text); }
+		public static string TextField(string text, params GUILayoutOption[] options) => Engine.Field(text);
+		public static string TextArea(string text, params GUILayoutOption[] options) => Engine.Field(text);
 	}
 
 	public static class GUILayoutUtility

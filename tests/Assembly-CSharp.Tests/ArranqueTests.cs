@@ -39,5 +39,15 @@ namespace Pruebas
 				Assert.Contains("StateManager/GUILoginSelect/PanelGUI/BotonFacebook \"Entrar con Facebook\"", partida.Ver());
 			}
 		}
+
+		[Fact]
+		public void UnaRutaSinObjetoSeDiceYLosComandosSiguen()
+		{
+			using (var partida = new Partida())
+			{
+				Assert.Equal("no hay objeto en StateManager/GUINoticias\n", partida.Ejecutar("enviar StateManager/GUINoticias OnCerrar\nframes 5"));
+				Assert.Equal("GUILoginSelect", StateManager.Instance.currentState);
+			}
+		}
 	}
 }

@@ -11,7 +11,7 @@ namespace Pruebas
 		const string Login = Partida.Entrar + "frames 30";
 
 		// lo que la partida escribe en la consola mientras corren los comandos
-		static string Consola(Partida p, string comandos)
+		public static string Consola(Partida p, string comandos)
 		{
 			TextWriter antes = Console.Out;
 			StringWriter consola = new StringWriter();
@@ -101,16 +101,21 @@ namespace Pruebas
 		}
 
 		[Fact]
-		public void ElPanelDeDesarrolloCambiaElEntornoYJugarCargaElPreloader()
+		public void ElPanelDeDesarrolloMuestraSusTextosCambiaEntornoYURLYJugarCargaElPreloader()
 		{
 			using (var p = new Partida(null, "Developer"))
 			{
 				try
 				{
-					p.Ejecutar("frames 1\npulsar QA\nframes 1");
+					string url = Juego.Anfitrion.Servidor.Url + "qa/";
+					p.Ejecutar("frames 1\npulsar QA\nteclear URL: " + url + "\nframes 2");
 					Assert.Equal("qa", BALF_Settings.Instance.NetEnviron);
+					Assert.Equal(url, BALF_Settings.Instance.MasterURL);
+					Assert.Contains("DeveloperPanel \"BALF " + BALF_Settings.Instance.GetVersionString(false) + "\" \"Franquicia \" [balf]", p.Ver());
+					Assert.Contains("\"Entorno :QA\" (DEV) (QA) (PRE-PROD) (RELEASE) \"DEVICE ID:    \" [" + SystemInfo.deviceUniqueIdentifier + "] \"URL:  \" [" + url + "] (JUGAR!)", p.Ver());
 					p.Ejecutar("pulsar JUGAR!\nframes 5");
 					Assert.DoesNotContain("DeveloperPanel", p.Ver());
+					Assert.Single(UnityEngine.Object.FindObjectsOfType(typeof(MobileEventManager)));
 					Assert.Contains("StateManager/GUILoginSelect/PanelGUI/BotonPRINOTRA \"Entrar con tu cuenta PRINOTRA\"", p.Ver());
 				}
 				finally { BALF_Settings.Instance.NetEnviron = "release"; }

@@ -132,11 +132,14 @@ namespace Pruebas
 		[Fact]
 		public void ElTicketDeSoporteLlevaElUltimoErrorYSinEmailValidoNoSeEnvia()
 		{
-			using (var p = new Partida())
+			// un país nulo en la carrera: el script lanza una excepción, PRINOTRADebug (registrado al arrancar) la guarda y lleva a FatalError
+			using (var p = new Partida(Partida.Respuestas(("carrera/getCarrera", "{\"estado\":0,\"error\":null,\"datos\":{\"paises\":[null]}}")), "Preloader"))
 			{
-				// una excepción de la partida: PRINOTRADebug la guarda y lleva a FatalError; se reintenta y se pide soporte
-				PRINOTRADebug.LogCallback("NullReferenceException: fallo", "GUIPrincipal.Update ()", LogType.Exception);
-				p.Ejecutar("frames 2\nenviar FatalError Reboot\nframes 5\n" + Entrar + "\nenviar StateManager/GUIOpciones OnSoporte\nframes 5\n" +
+				p.Ejecutar(Partida.Entrar + "frames 20\nenviar BarraMenu/btnCarrera OnClick\nframes 20");
+				Assert.Equal("FatalError", Application.loadedLevelName);
+				Assert.Equal("NullReferenceException: Object reference not set to an instance of an object.", PlayerPrefs.GetString("LastError"));
+				// se reintenta y se pide soporte
+				p.Ejecutar("enviar FatalError Reboot\nframes 5\n" + Entrar + "\nenviar StateManager/GUIOpciones OnSoporte\nframes 5\n" +
 					"escribir StateManager/GUISoporte/PanelGUI/inEmail pepe@correo\nenviar StateManager/GUISoporte OnAceptar\nframes 5");
 				Assert.Contains("lbMensaje \"Escribe un email válido\"", p.Ver());
 				int enviadas = p.Peticiones.Count;
@@ -146,8 +149,10 @@ namespace Pruebas
 				var ticket = p.Peticiones.Skip(enviadas).Single(x => x.ContainsKey("description"));
 				Assert.Equal("pepe@correo.es", ticket["email"]);
 				Assert.Equal("No entro", ticket["subject"]);
-				Assert.Contains("LAST_ERROR: NullReferenceException: fallo", ticket["description"]);
-				Assert.Contains("GUIPrincipal.Update ()", ticket["description"]);
+				Assert.Contains("LAST_ERROR: NullReferenceException: Object reference not set to an instance of an object.", ticket["description"]);
+				Assert.Contains("Carrera.RevincularPaises()", ticket["description"]);
+				Assert.Matches("LAST_REQUEST: .*task=getCarrera", ticket["description"]);
+				Assert.Contains("LAST_RESPONSE: {\"estado\":0,\"error\":null,\"datos\":{\"paises\":[null]}}", ticket["description"]);
 				Assert.Contains("lbMensaje \"Hemos recibido tu consulta\"", p.Ver());
 				Assert.Equal("GUIOpciones", StateManager.Instance.currentState);
 				Assert.False(PlayerPrefs.HasKey("LastError"));

@@ -133,9 +133,26 @@ namespace Pruebas
 		}
 
 		[Fact]
-		public void UnaCompraPagadaSeValidaYAbonaLosEscudos()
+		public void UnReciboFalsoTrasUnaCompraCanceladaNoSeValida()
 		{
 			using (var p = EnLaTienda())
+			{
+				p.Ejecutar("enviar StateManager/GUITienda OnComprarEscudos\nframes 10\nenviar Root_FullScreen/CompraEscudos/tbElementos/0000000100 OnClick\nframes 20");
+				Assert.Contains("lbTitulo \"COMPRA CANCELADA\"", p.Ver());
+				// lo que mandaría la tienda: el juego lo une a la compra que quedó guardada y pide al servidor que lo valide
+				string consola = FondoTests.Consola(p, "enviar PurchaseManager PurchaseSuccess {\"orderId\":\"falso.1\",\"productId\":\"escudos_100\"}\nframes 20");
+				Assert.Equal("1", p.Peticion("tienda", "validarCompra")["idtransaccion"]);
+				Assert.Contains("PurchaseManager:Verify: Signature verified ... False", consola);
+			}
+		}
+
+		// el servidor sustituto no tiene tienda con la que comprobar un recibo: la prueba que paga trae su respuesta
+		const string Validada = "{\"estado\":0,\"error\":null,\"datos\":\"\"}";
+
+		[Fact]
+		public void UnaCompraPagadaSeValidaYAbonaLosEscudos()
+		{
+			using (var p = EnLaTienda(Partida.Respuestas(("tienda/validarCompra", Validada))))
 			{
 				p.Ejecutar("enviar StateManager/GUITienda OnComprarEscudos\nframes 10");
 				AndroidBillingHelper.PagoDePrueba = true;
