@@ -217,6 +217,8 @@ namespace Pruebas
 			{
 				const string gestion = "StateManager/GUIGestionInventario";
 				p.Ejecutar("enviar StateManager/GUIPrincipal/RaizUIRegalos/HudRegalo(Clone) OnClick\nframes 40");
+				Assert.Contains("MensajeObtencion/widgets/widgetsRecompensas/Item1/Nombre \"Balon\"", p.Ver());   // el aviso del regalo muestra el material
+				Assert.Contains("MensajeObtencion/widgets/widgetsRecompensas/Item1/Cantidad \"+1\"", p.Ver());
 				Assert.Equal("GUIGestionInventario", StateManager.Instance.currentState);
 				Assert.Contains(gestion + "/PanelGUI/grTablaGeneral/grListaItemsSobrantes/Balon", p.Ver());
 
