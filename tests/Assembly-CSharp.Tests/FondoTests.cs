@@ -24,7 +24,7 @@ namespace Pruebas
 		static Partida ConProveedor(string proveedor)
 		{
 			string config = File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "respuestas/config/getConfig.json"));
-			return new Partida(Partida.Respuestas(("config/getConfig", config.Replace("\"proveedorpublicidad\": \"\"", "\"proveedorpublicidad\": \"" + proveedor + "\""))), "Preloader");
+			return new Partida(Partida.Respuestas(("config/getConfig", config.Replace("\"proveedorpublicidad\": \"\"", "\"proveedorpublicidad\": \"" + proveedor + "\""))));
 		}
 
 		[Fact]
@@ -63,7 +63,7 @@ namespace Pruebas
 		[Fact]
 		public void ElMovilRegistraElTokenYAvisaTrasUnaSemanaSinJugar()
 		{
-			using (var p = new Partida(null, "Preloader"))
+			using (var p = new Partida())
 			{
 				p.Ejecutar(Login);
 				Assert.Equal("token-push-de-prueba", p.Peticion("registro", "setLogin")["token"]);
@@ -82,7 +82,7 @@ namespace Pruebas
 		[Fact]
 		public void CadaTresSesionesSePideValoracionHastaQueSeHace()
 		{
-			using (var p = new Partida(null, "Preloader"))
+			using (var p = new Partida())
 			{
 				MobileEventManager m = p.Objeto("MobileEventManager").GetComponent<MobileEventManager>();
 				m.UpdateSessionCounter();

@@ -15,7 +15,7 @@ namespace Pruebas
 	// Una partida desde el arranque, como `dotnet run --project Juego`: servidor sustituto, tabla de escenas, comandos.
 	public sealed class Partida : IDisposable
 	{
-		public Partida(string respuestas = null, string escena = "Login")
+		public Partida(string respuestas = null, string escena = "Preloader")
 		{
 			Estaticos.Restaurar();
 			Application.persistentDataPath = Directory.CreateTempSubdirectory("partida").FullName;
