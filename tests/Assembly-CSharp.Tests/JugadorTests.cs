@@ -186,6 +186,18 @@ namespace Pruebas
 		}
 
 		[Fact]
+		public void SiElServidorNoDaLosFansSaleSuMensajeYLaListaSeCierra()
+		{
+			string r = Partida.Respuestas(("fans/getInfoFans", "{ \"estado\": 0, \"error\": { \"codigo\": 3, \"titulo\": \"Fans\", \"mensaje\": \"Sin fans\" } }"));
+			using (var p = EnHome(Principal + "OnFans", r))
+			{
+				Assert.Contains("MensajeBasico/widgetsMensajes/lbMensaje \"Sin fans\"", p.Ver());
+				p.Ejecutar("enviar StateManager/GUIFans OnCerrar\nframes 5");
+				Assert.Equal("GUIPrincipal", StateManager.Instance.currentState);
+			}
+		}
+
+		[Fact]
 		public void RetarAUnFanLlevaAlRetoContraEl()
 		{
 			using (var p = EnHome(Principal + "OnFans"))

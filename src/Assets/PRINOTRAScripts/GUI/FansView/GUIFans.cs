@@ -25,6 +25,7 @@ public class GUIFans : GUIEstadoBase {
 			foreach (Transform hijo in grFans.transform) {
 				Destroy (hijo.gameObject);
 			}
+			if (DatosJugador.Jugador.fans == null) return;	// el servidor no dio la lista: queda su mensaje
 			foreach (Fan fan in DatosJugador.Jugador.fans.fans) {
 				GameObject fila = NGUITools.AddChild (grFans.gameObject, PrefabFan);
 				fila.name = fan.idpersonaje.ToString ();
