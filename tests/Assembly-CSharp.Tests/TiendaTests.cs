@@ -107,6 +107,7 @@ namespace Pruebas
 				Assert.Contains("StateManager/GUIResultadosSobre/PanelGUI/btnSiguiente \"Continuar\"", ver);
 				p.Ejecutar("enviar StateManager/GUIResultadosSobre OnContinuar\nframes 20");
 				Assert.Contains("Root_FullScreen/MensajeInventario/widgets/lbCosteEscudos \"5\"", p.Ver());
+				Assert.Contains("Root_FullScreen/MensajeInventario/widgets/lbTitulo \"INVENTARIO LLENO\"", p.Ver());
 				p.Ejecutar("enviar Root_FullScreen/MensajeInventario OnCancelar\nframes 20");
 				Assert.Equal("GUIGestionInventario", StateManager.Instance.currentState);
 				Assert.Contains("grListaItemsSobrantes/Tela/lbCantidad \"x1\"", p.Ver());
