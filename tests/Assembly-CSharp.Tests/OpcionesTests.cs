@@ -104,6 +104,10 @@ namespace Pruebas
 				Assert.NotNull(p.Peticion("registro", "setLogout"));
 				Assert.Null(Config.Cuenta);
 				Assert.Contains("StateManager/GUILoginSelect/PanelGUI/BotonPRINOTRA \"Entrar con tu cuenta PRINOTRA\"", p.Ver());
+				// la respuesta del logout trae los textos de la portada: al volver a entrar sigue habiendo textos para todo
+				p.Ejecutar(Partida.Entrar + "frames 30\nenviar StateManager/GUINews OnCerrar\nframes 10");
+				Assert.Contains("BarraMenu/btnHome/Label \"Casa\"", p.Ver());
+				Assert.DoesNotContain("[*", p.Ver());
 			}
 		}
 
