@@ -82,6 +82,9 @@ namespace Pruebas
 				p.Ejecutar("enviar FatalError Reboot\nframes 5");
 				Assert.Equal(new[] { "FatalError", "Preloader" }, escenas);
 				Assert.Contains("StateManager/GUILoginSelect/PanelGUI/BotonPRINOTRA \"Entrar con tu cuenta PRINOTRA\"", p.Ver());
+				// tras reintentar se vuelve a entrar en Home, aunque fuera la escena cargada antes del error
+				p.Ejecutar(ConPRINOTRA + "\n" + Entrar);
+				Assert.Equal(new[] { "FatalError", "Preloader", "LoadScene", "Home" }, escenas.Take(4));
 			}
 		}
 

@@ -50,6 +50,7 @@ public class UIFatalError : MonoBehaviour {
 			Config.ClearDatosCuenta();
 			DatosJugador.ClearDatosJugador();
 			Config.ConfigActual = null;
+			StateManager.loadedLevelName = string.Empty;
 			
 	        PRINOTRAFacebookManager fbm = MonoSingleton<PRINOTRAFacebookManager>.Instance;
 	        if (PRINOTRAFacebookManager.Supported && fbm.IsSessionValid)
