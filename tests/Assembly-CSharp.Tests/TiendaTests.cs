@@ -31,6 +31,9 @@ namespace Pruebas
 				Assert.Contains("Root_FullScreen/CompraDinero/tbElementos/0000001000/lbCantidad \"1,000\"", p.Ver());
 				p.Ejecutar("enviar StateManager/GUITienda OnObjetos\nframes 10");
 				Assert.Equal("GUITiendaObjetos", StateManager.Instance.currentState);
+				p.Ejecutar("enviar StateManager/GUITiendaObjetos/PanelGUI/Pestanas/btnPantalon OnClick\nframes 5");
+				Assert.Contains("ListadoItems/21/widgets/lbNombre \"PANTALÓN AZUL\"", p.Ver());
+				Assert.DoesNotContain("ListadoItems/11/", p.Ver());
 				p.Ejecutar("enviar BarraMenu/btnHome OnClick\nframes 10");
 				Assert.Equal(1, PlayerPrefs.GetInt("Tienda_SalidasSinCompra"));
 			}
