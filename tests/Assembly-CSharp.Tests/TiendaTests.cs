@@ -211,6 +211,7 @@ namespace Pruebas
 				Assert.Contains(p.Peticiones, x => x.GetValueOrDefault("task") == "setRecargaEnergia");
 				Assert.Contains("BarraRecursos/ValorEnergia \"10/10\"", p.Ver());
 				Assert.Contains("BarraRecursos/ValorEscudos \"5\"", p.Ver());
+				Assert.Contains("lbMensaje \"Tienes la energía al máximo\"", p.Ver());
 			}
 		}
 	}
