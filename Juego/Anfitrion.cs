@@ -47,8 +47,11 @@ namespace Juego
 				case "ver": return Ver();
 				case "enviar": return Enviar(p[1], p[2], p.Length > 3 ? string.Join(" ", p.Skip(3)) : null);
 				case "escribir":
+					string texto = resto.Substring(p[1].Length).TrimStart();
+					UIPopupList lista = Buscar(p[1]).GetComponent<UIPopupList>();
+					if (lista != null) { lista.selection = texto; return ""; }	// la opción elegida de la lista desplegable
 					UIInput input = Buscar(p[1]).GetComponent<UIInput>();
-					input.text = resto.Substring(p[1].Length).TrimStart();
+					input.text = texto;
 					input.Submit();
 					return "";
 				case "escena": Application.LoadLevel(resto); return "";

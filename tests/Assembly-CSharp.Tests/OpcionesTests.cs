@@ -182,10 +182,12 @@ namespace Pruebas
 				int enviadas = p.Peticiones.Count;
 
 				p.Ejecutar(Aceptar + "\nescribir StateManager/GUISoporte/PanelGUI/inEmail pepe@correo.es\nescribir StateManager/GUISoporte/PanelGUI/inAsunto No entro\n" +
+					"escribir StateManager/GUISoporte/PanelGUI/plCategoria PAGOS\n" +
 					"enviar StateManager/GUISoporte OnAceptar\nframes 5");
 				var ticket = p.Peticiones.Skip(enviadas).Single(x => x.ContainsKey("description"));
 				Assert.Equal("pepe@correo.es", ticket["email"]);
 				Assert.Equal("No entro", ticket["subject"]);
+				Assert.Contains("TIPO DE INCIDENCIA: PAGOS", ticket["description"]);
 				Assert.Contains("LAST_ERROR: NullReferenceException: Object reference not set to an instance of an object.", ticket["description"]);
 				Assert.Contains("Carrera.RevincularPaises()", ticket["description"]);
 				Assert.Matches("LAST_REQUEST: .*task=getCarrera", ticket["description"]);
