@@ -134,19 +134,29 @@ namespace Pruebas
 		}
 
 		[Fact]
-		public void SinEscudosParaLaOllaSeAbreLaTiendaConLosPaquetesYSeCierra()
+		public void SinEscudosParaLaOllaSeAbreLaTiendaConLosPaquetesYLaCompraSinPagarSeCancela()
 		{
 			string r = Partida.Respuestas(Cambio("home/getRecursos", j => j["datos"]["escudos"] = 0),
 				Cambio("tienda/getCatalogoEscudos", j => j["datos"][0]["escudos"] = 250));
 			using (var p = new Partida(r))
 			{
-				// la tienda de escudos de la sección Tienda pide los productos a la de la plataforma; la de la olla los lista luego
-				p.Ejecutar(Partida.Entrar + "frames 30\nenviar BarraMenu/btnTienda OnClick\nframes 40\nenviar StateManager/GUITienda OnComprarEscudos\nframes 10\n" +
+				// la tienda de escudos de la sección Tienda pide los productos a la de la plataforma y al cerrarse la limpia; la de la olla los lista luego
+				p.Ejecutar(Partida.Entrar + "frames 30\nenviar BarraMenu/btnTienda OnClick\nframes 40\nenviar StateManager/GUITienda OnItems\nframes 10\n" +
+					"enviar StateManager/GUITiendaItems OnObtenerEscudos\nframes 5\nenviar Root_FullScreen/CompraGenerica OnComprarEscudos\nframes 10\n" +
+					"enviar Root_FullScreen/CompraEscudos OnCerrar\nframes 10\n" +
 					"enviar BarraMenu/btnRetos OnClick\nframes 30\nenviar StateManager/GUIRetos GoRetos\nframes 5\nenviar StateManager/GUISeleccionarRival GoSelectRival\nframes 10\n" +
 					"enviar StateManager/GUIMenuRival SelectRival1\nframes 40\n" + Jugar);
 				Assert.Contains("BalonALaOlla/LabelBoton \"COMPRAR ESCUDOS\"", p.Ver());
 				p.Ejecutar("enviar StateManager/JugarReto OnBalonALaOlla\nframes 40");
-				Assert.Contains("StateManager/JugarReto/PanelGUI/VentanaCompra/tbElementos/0000000250/lbCantidad \"250\"", p.Ver());
+				string paquetes = "StateManager/JugarReto/PanelGUI/VentanaCompra/tbElementos/";
+				Assert.Contains(paquetes + "0000000250/lbCantidad \"250\"", p.Ver());
+				Assert.Contains(paquetes + "0000000500/lbCantidad \"500\"", p.Ver());
+				p.Ejecutar("enviar " + paquetes + "0000000500 OnClick\nframes 20");
+				Assert.Equal("2", p.Peticion("tienda", "setCompraEscudos")["idproducto"]);
+				Assert.Equal("1", p.Peticion("tienda", "cancelarCompra")["idtransaccion"]);
+				Assert.Contains("VentanaCompra/MensajeStandalone/Titulo \"compra cancelada\"", p.Ver());
+				Assert.Contains("VentanaCompra/MensajeStandalone/Cuerpo \"la tienda no ha cobrado la compra\"", p.Ver());
+				Assert.Equal(0, DatosJugador.Jugador.recursos.escudos);
 				p.Ejecutar("enviar StateManager/JugarReto/PanelGUI/VentanaCompra OnCerrar\nframes 5");
 				Assert.DoesNotContain("VentanaCompra", p.Ver());
 				Assert.DoesNotContain(p.Peticiones, q => q.GetValueOrDefault("task") == "setPartido");

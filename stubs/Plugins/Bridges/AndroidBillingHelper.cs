@@ -43,10 +43,10 @@ public static class AndroidBillingHelper
 		if (!_ids.Contains(id)) _ids.Add(id);
 	}
 
+	// Clears the ids waiting to be fetched; the fetched products' details stay, as in a store
 	public static void StoreKitClear()
 	{
 		_ids.Clear();
-		_productos.Clear();
 	}
 
 	public static void StoreKitFetchProducts()
