@@ -88,7 +88,7 @@ public class WebRequestManager : MonoSingleton<WebRequestManager>
 
 						PRINOTRADebug.LogError("Connection lost!. Please check your network settings");
 					}
-					yield break;
+					seconds = 0;
 				}
 				yield return new WaitForSeconds(1);
 			}
