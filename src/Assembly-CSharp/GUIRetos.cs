@@ -152,11 +152,15 @@ public class GUIRetos : GUIEstadoBase
                                         _idealNick = response.getSuggestedNickname();
                                     }
                                 }
+                                else
+                                {
+                                    _nickError = "Nick not changed";
+                                }
                             }
                             else
                             {
                                 Debug.Log("Nick not changed: "+errorMessage);
-                                _nickError = errorMessage;
+                                _nickError = string.IsNullOrEmpty(errorMessage) ? "Nick not changed" : errorMessage;
                             }
                             _nickChanged = true;
                         };
