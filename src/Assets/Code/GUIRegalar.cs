@@ -176,7 +176,6 @@ public class GUIRegalar : GUIEstadoBase
         {
             Principal.ColocarRegaloMaterial(idItemRegalo);
         }
-        AnimacionVentana.Toggle();
         OnCerrar();
     }
 }
