@@ -69,6 +69,8 @@ public class DatosPaisCarrera {
 			if (ciudades[i].idciudad == datos.idciudad) {
 				
 				ciudades[i].trabajos = datos.trabajos;
+				ciudades[i].RevincularTrabajos();
+				ciudades[i].InvalidarCache();
 			}
 		}	
 	}
