@@ -134,6 +134,20 @@ namespace Pruebas
 		}
 
 		[Fact]
+		public void ConPrecisionLaJugadaMultiplicaSusPuntosPorElFactorUnaVez()
+		{
+			string r = Partida.Respuestas(Cambio("config/getConfig", j => j["datos"]["status"]["config"]["partido"]["precision"][0]["factor"] = 200),
+				Cambio("retos/getPartido", j => j["datos"]["precision"] = 1));
+			using (var p = Retos(r))
+			{
+				p.Ejecutar("enviar StateManager/GUIRetos GoRetos\nframes 5\nenviar StateManager/GUISeleccionarRival GoSelectRival\nframes 10\n" +
+					"enviar StateManager/GUIMenuRival SelectRival2\nframes 40\nenviar StateManager/GUISeleccionarRival GoPlayChallenge\nframes 150\n" +
+					"enviar StateManager/GUIAlineacion Continuar\nframes 300\nenviar StateManager/JugarReto SeleccionarOpcion1\nframes 50");
+				Assert.Contains("StateManager/JugarReto/LabelNumerosOpcion1 \"180 vs 10\"", p.Ver());
+			}
+		}
+
+		[Fact]
 		public void SinEscudosParaLaOllaSeAbreLaTiendaConLosPaquetesYLaCompraSinPagarSeCancela()
 		{
 			string r = Partida.Respuestas(Cambio("home/getRecursos", j => j["datos"]["escudos"] = 0),

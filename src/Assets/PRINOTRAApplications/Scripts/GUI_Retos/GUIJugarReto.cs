@@ -2358,7 +2358,6 @@ public class GUIJugarReto : GUIEstadoBase
                     _puntuacionBase = puntos;
 
                     puntos = Mathf.RoundToInt(puntos * bonus_precision);
-                    puntos = Mathf.RoundToInt(puntos * bonus_precision);
 
                     _puntuacionPrecision = puntos;
 
