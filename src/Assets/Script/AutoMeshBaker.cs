@@ -29,6 +29,7 @@ public class AutoMeshBaker : MonoBehaviour {
                 skmesh.BakeMesh(mesh);
                 meshes.Add(mesh);
             }
+            Meshes = meshes.ToArray();
         }
     }
 }
