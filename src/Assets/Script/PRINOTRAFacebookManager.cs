@@ -53,6 +53,8 @@ public class PRINOTRAFacebookManager : MonoSingleton<PRINOTRAFacebookManager>
 		
 	private LoginCallback _loginCallback = null;
 	
+	private bool _userInfoFailed = false;
+	
 
 	private AuthStatus _authStatus = AuthStatus.DISCONNECTED;
 	public AuthStatus Status
@@ -168,9 +170,16 @@ public class PRINOTRAFacebookManager : MonoSingleton<PRINOTRAFacebookManager>
 			
 			RequestUserInfo();
 			
-			while(!UserInfoAvailable)
+			while(!UserInfoAvailable && !_userInfoFailed)
 			{
 				yield return new WaitForEndOfFrame();
+			}
+			
+			if (!UserInfoAvailable)
+			{
+				Logout();
+				_loginCallback = null;
+				yield break;
 			}
 			
 			if (request_write && !CanWrite)
@@ -218,6 +227,7 @@ public class PRINOTRAFacebookManager : MonoSingleton<PRINOTRAFacebookManager>
 	
 	public void RequestUserInfo()
 	{
+		_userInfoFailed = false;
 		Facebook.instance.graphRequest( "me",
  
 			delegate( string error, object user ) {
@@ -234,6 +244,7 @@ public class PRINOTRAFacebookManager : MonoSingleton<PRINOTRAFacebookManager>
 				else
 				{
 					PRINOTRADebug.LogWarning("PRINOTRAFacebookManager: error requesting user info " + error);
+					_userInfoFailed = true;
 				}		
 			}
 		);
