@@ -188,7 +188,16 @@ public class PRINOTRATwitterManager : MonoSingleton<PRINOTRATwitterManager>
 				case AuthStatus.READY:
 					_posting = true;
 					_currentCallback = cback;
-					byte[] data = File.ReadAllBytes(path);
+					byte[] data;
+					try
+					{
+						data = File.ReadAllBytes(path);
+					}
+					catch (System.Exception e)
+					{
+						OnPostFailed(e.Message);
+						break;
+					}
 					TwitterAndroid.postStatusUpdate(text, data);
 				break;
 				default:
