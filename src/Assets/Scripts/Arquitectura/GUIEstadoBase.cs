@@ -36,7 +36,7 @@ public class GUIEstadoBase : GameState {
 	
 	public virtual void Update () {
 		if(showMensajesLogica || showMensajesMisiones){
-			if(!pnFullScreen.IsMostrandoMensaje()){
+			if(pnFullScreen != null && !pnFullScreen.IsMostrandoMensaje()){
 				if(showMensajesLogica && ColaMensajes.TieneMensajesPendientes()){
 					mensajeActual = ColaMensajes.GetSiguienteError();
 					pnFullScreen.MostrarMensaje(mensajeActual);
@@ -75,7 +75,7 @@ public class GUIEstadoBase : GameState {
 		}
 		
 		if(escapePosible){
-			if(!pnFullScreen.IsMostrandoMensaje()){
+			if(pnFullScreen != null && !pnFullScreen.IsMostrandoMensaje()){
 				if(Input.GetKeyDown(KeyCode.Escape)){
 						ErrorRedBase mensaje = Config.Localizacion.GetMensaje("confirmacion_salir_aplicacion");
 						ColaMensajes.EncolarMensajeBasicoServerConfirmacion(mensaje, SalirRealmente);		
