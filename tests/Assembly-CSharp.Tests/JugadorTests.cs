@@ -59,6 +59,20 @@ namespace Pruebas
 		}
 
 		[Fact]
+		public void SinAmuletoEquipadoElJugadorEquipaYReparaTodo()
+		{
+			var login = JObject.Parse(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "respuestas/registro/setLogin.json")));
+			((JObject)login["datos"]["datosiniciales"]["equipo"]).Remove("amuleto");
+			using (var p = EnHome(Principal + "OnJugador", Partida.Respuestas(("registro/setLogin", login.ToString()))))
+			{
+				p.Ejecutar($"enviar {Equipar} MostrarItemsCamiseta\nframes 5\nenviar {Equipar}/Lista/ListadoItems/8 OnEquipar\nframes 5\n" +
+					"enviar StateManager/GUIJugador/PanelGUI/Reparar OnRepararTodo\nframes 5\nenviar Root_FullScreen/MensajeBasico OnAceptar\nframes 10");
+				Assert.Contains(p.Peticiones, x => x["task"] == "setRepararTodo");
+				Assert.DoesNotContain("FatalError", p.Ver());
+			}
+		}
+
+		[Fact]
 		public void UnObjetoDeNivelSuperiorSeListaBloqueadoYNoCortaLaLista()
 		{
 			var equipo = JObject.Parse(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "respuestas/equipamiento/getEquipamiento.json")));

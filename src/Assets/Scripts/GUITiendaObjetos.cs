@@ -261,9 +261,9 @@ using System.Collections.Generic;
 
             //Actualizar incrementos y nombre item actual
             Item objActual = DatosJugador.Jugador.equipo.GetItemSlot(filtroActual);
-            lbNombreObjetoActual.text = objActual.nombre.ToUpper();
+            lbNombreObjetoActual.text = objActual != null ? objActual.nombre.ToUpper() : string.Empty;
             //Rellenar incrementos
-            DatoIncremento dato = objActual.GetIncrementoBase(0);
+            DatoIncremento dato = objActual != null ? objActual.GetIncrementoBase(0) : null;
             if (dato != null)
             {
                 NGUITools.SetActive(Incremento1, true);
@@ -275,7 +275,7 @@ using System.Collections.Generic;
                 NGUITools.SetActive(Incremento1, false);
             }
 
-            dato = objActual.GetIncrementoBase(1);
+            dato = objActual != null ? objActual.GetIncrementoBase(1) : null;
             if (dato != null)
             {
                 NGUITools.SetActive(Incremento2, true);
@@ -287,7 +287,7 @@ using System.Collections.Generic;
                 NGUITools.SetActive(Incremento2, false);
             }
 
-            dato = objActual.GetIncrementoBase(2);
+            dato = objActual != null ? objActual.GetIncrementoBase(2) : null;
             if (dato != null)
             {
                 NGUITools.SetActive(Incremento3, true);

@@ -148,14 +148,17 @@ public class Item {
 	public int ObtenerPuntosReparacion(){
 		EEstadoDuracion estado = GetEstadoDuracion();
 		
+		if(duracionmaxima == 0) return 0;
+		
 		return (int)(vo * (estado == EEstadoDuracion.Roto ? Config.ConfigActual.config.costerepararroto : (estado == EEstadoDuracion.Deteriorado ? Config.ConfigActual.config.costereparardeteriorado : 0)));
 	}
 	
 	public Incremento GetIncrementoSegunDuracionActual(){
+		if(duracionmaxima == 0) return this.incrementos;
 		if(GetEstadoDuracion() == EEstadoDuracion.Roto){
 			return new Incremento();
 		}else if(GetEstadoDuracion() == EEstadoDuracion.Deteriorado){
-			return this.incrementos.GetMedioIncremento();
+			return this.incrementos == null ? null : this.incrementos.GetMedioIncremento();
 		}else{
 			return this.incrementos;
 		}
@@ -264,7 +267,8 @@ public class Equipo {
 	}
 	
 	public bool GetEquipado(Item objeto){
-		return this.GetItemSlot(objeto.GetCategoria()).id == objeto.id;
+		Item equipado = this.GetItemSlot(objeto.GetCategoria());
+		return equipado != null && equipado.id == objeto.id;
 	}
 	
 	public void SetEquipado(Item objeto){
@@ -311,16 +315,16 @@ public class Equipo {
 	}
 	
 	public void RepararTodo(){
-		this.amuleto.Reparar();
-		this.botas.Reparar();
-		this.balon.Reparar();
-		this.camiseta.Reparar();
-		this.medias.Reparar();
-		this.pantalon.Reparar();
+		if(this.amuleto != null) this.amuleto.Reparar();
+		if(this.botas != null) this.botas.Reparar();
+		if(this.balon != null) this.balon.Reparar();
+		if(this.camiseta != null) this.camiseta.Reparar();
+		if(this.medias != null) this.medias.Reparar();
+		if(this.pantalon != null) this.pantalon.Reparar();
 	}
 	
 	public bool AlgoRepararTodo(){
-		return this.amuleto.GetEstadoDuracion() != EEstadoDuracion.Perfecto || this.botas.GetEstadoDuracion() != EEstadoDuracion.Perfecto || this.balon.GetEstadoDuracion() != EEstadoDuracion.Perfecto || this.camiseta.GetEstadoDuracion() != EEstadoDuracion.Perfecto || this.medias.GetEstadoDuracion() != EEstadoDuracion.Perfecto || this.pantalon.GetEstadoDuracion() != EEstadoDuracion.Perfecto;
+		return (this.amuleto != null && this.amuleto.GetEstadoDuracion() != EEstadoDuracion.Perfecto) || (this.botas != null && this.botas.GetEstadoDuracion() != EEstadoDuracion.Perfecto) || (this.balon != null && this.balon.GetEstadoDuracion() != EEstadoDuracion.Perfecto) || (this.camiseta != null && this.camiseta.GetEstadoDuracion() != EEstadoDuracion.Perfecto) || (this.medias != null && this.medias.GetEstadoDuracion() != EEstadoDuracion.Perfecto) || (this.pantalon != null && this.pantalon.GetEstadoDuracion() != EEstadoDuracion.Perfecto);
 	}
 	
 	public bool IsVacio(){
@@ -332,12 +336,12 @@ public class Equipo {
 		EEstadoDuracion estadoGlobal = EEstadoDuracion.Perfecto;
 		List<EEstadoDuracion> estadosItems = new List<EEstadoDuracion>();
 		
-		estadosItems.Add(this.amuleto.GetEstadoDuracion());
-		estadosItems.Add(this.botas.GetEstadoDuracion());
-		estadosItems.Add(this.balon.GetEstadoDuracion());
-		estadosItems.Add(this.camiseta.GetEstadoDuracion());
-		estadosItems.Add(this.medias.GetEstadoDuracion());
-		estadosItems.Add(this.pantalon.GetEstadoDuracion());
+		if(this.amuleto != null) estadosItems.Add(this.amuleto.GetEstadoDuracion());
+		if(this.botas != null) estadosItems.Add(this.botas.GetEstadoDuracion());
+		if(this.balon != null) estadosItems.Add(this.balon.GetEstadoDuracion());
+		if(this.camiseta != null) estadosItems.Add(this.camiseta.GetEstadoDuracion());
+		if(this.medias != null) estadosItems.Add(this.medias.GetEstadoDuracion());
+		if(this.pantalon != null) estadosItems.Add(this.pantalon.GetEstadoDuracion());
 		
 		foreach(EEstadoDuracion i in estadosItems){
 			if(i == EEstadoDuracion.Roto){
@@ -354,23 +358,23 @@ public class Equipo {
 	public int GetCosteReparacion(){
 		int coste = 0;
 		
-		coste += this.camiseta.ObtenerPuntosReparacion();
-		coste += this.pantalon.ObtenerPuntosReparacion();
-		coste += this.botas.ObtenerPuntosReparacion();
-		coste += this.medias.ObtenerPuntosReparacion();
-		coste += this.amuleto.ObtenerPuntosReparacion();
-		coste += this.balon.ObtenerPuntosReparacion();
+		if(this.camiseta != null) coste += this.camiseta.ObtenerPuntosReparacion();
+		if(this.pantalon != null) coste += this.pantalon.ObtenerPuntosReparacion();
+		if(this.botas != null) coste += this.botas.ObtenerPuntosReparacion();
+		if(this.medias != null) coste += this.medias.ObtenerPuntosReparacion();
+		if(this.amuleto != null) coste += this.amuleto.ObtenerPuntosReparacion();
+		if(this.balon != null) coste += this.balon.ObtenerPuntosReparacion();
 		
 		return coste;
 	}
 	
 	public void DeteriorarEquipo(){
-		this.amuleto.Deteriorar();
-		this.botas.Deteriorar();
-		this.balon.Deteriorar();
-		this.camiseta.Deteriorar();
-		this.medias.Deteriorar();
-		this.pantalon.Deteriorar();
+		if(this.amuleto != null) this.amuleto.Deteriorar();
+		if(this.botas != null) this.botas.Deteriorar();
+		if(this.balon != null) this.balon.Deteriorar();
+		if(this.camiseta != null) this.camiseta.Deteriorar();
+		if(this.medias != null) this.medias.Deteriorar();
+		if(this.pantalon != null) this.pantalon.Deteriorar();
 	}
 
 }
@@ -396,27 +400,27 @@ public class Equipamiento{
 		
 		for (int i = 0; i < objetos.Count; i++) {
 			
-			if(objetos[i].id == equipo.amuleto.id){
+			if(equipo.amuleto != null && objetos[i].id == equipo.amuleto.id){
 				objetos[i] = equipo.amuleto; 
 			}
 			
-			if(objetos[i].id == equipo.camiseta.id){
+			if(equipo.camiseta != null && objetos[i].id == equipo.camiseta.id){
 				objetos[i] = equipo.camiseta;
 			}
 			
-			if(objetos[i].id == equipo.pantalon.id){
+			if(equipo.pantalon != null && objetos[i].id == equipo.pantalon.id){
 				objetos[i] = equipo.pantalon;
 			}
 			
-			if(objetos[i].id == equipo.balon.id){
+			if(equipo.balon != null && objetos[i].id == equipo.balon.id){
 				objetos[i] = equipo.balon;
 			}
 			
-			if(objetos[i].id == equipo.medias.id){
+			if(equipo.medias != null && objetos[i].id == equipo.medias.id){
 				objetos[i] = equipo.medias;
 			}
 			
-			if(objetos[i].id == equipo.botas.id){
+			if(equipo.botas != null && objetos[i].id == equipo.botas.id){
 				objetos[i] = equipo.botas;
 			}
 			
