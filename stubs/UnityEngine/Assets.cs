@@ -91,6 +91,8 @@ namespace UnityEngine
 
 	public class AudioClip : Object { }
 
+	public class ScriptableObject : Object { }
+
 	public class AnimationClip : Object
 	{
 		public float length { get; set; }

@@ -7,7 +7,7 @@ using UnityEngine;
 /// Es un asset que se carga de Resources o del AssetBundle del personaje.
 /// </summary>
 [Serializable]
-public class MaterialEntryList : UnityEngine.Object
+public class MaterialEntryList : ScriptableObject
 {
     [Serializable]
     public class MaterialEntry
