@@ -19,7 +19,7 @@ public partial class Liga
                 while (iround >= 0) {
                     PartidoLiga p = partidos.Count > iround ? partidos[iround][0] : null;
                     if (p == null || !p.mio || (p.equipoAnfitrion.mio && p.r1 < p.r2) || (p.equipoVisitante.mio && p.r2 < p.r1)) {
-                        posicion += (int)Mathf.Pow(rondastotales-iround,2);
+                        posicion += (int)Mathf.Pow(2,rondastotales-iround-1);
                     } else {
                         break;
                     }
