@@ -213,7 +213,7 @@ public class GUICreadorPersonajes : GUIEstadoBase {
 	
 	private IEnumerator ConfigInicial()
 	{
-        while (!_characterJugador.IsCharacterReady)
+        while (!_characterJugador.IsCharacterReady || Config.SetsIniciales == null)
         {
             yield return new WaitForEndOfFrame();
         }
