@@ -182,7 +182,8 @@ public class GUIPhotos : GUIEstadoBase {
 		string format = thumbnail ? "_{0}_thumb.png" : "_{0}.png";
 		string filter = string.Format(format, Config.Cuenta.idpersonaje);
 		
-		foreach(string foto in _listadoFotos){
+		for(int i = _listadoFotos.Count - 1; i >= 0; i--){
+			string foto = _listadoFotos[i];
 			string f = foto;
 			if (thumbnail)
 				f = foto.Replace(".png", "_thumb.png");
@@ -401,6 +402,10 @@ public class GUIPhotos : GUIEstadoBase {
 				FotosTomadas = _listadoFotos.Count; 
 			}catch(Exception e){
 				PRINOTRADebug.LogError( "Error cargando álbum de fotos: "+e.Message);
+				if (_listadoFotos == null){
+					_listadoFotos = new List<string>();
+				}
+				FotosTomadas = _listadoFotos.Count;
 			}
 		}
 	}
@@ -761,14 +766,14 @@ public class GUIPhotos : GUIEstadoBase {
 			   }
 			   if (Input.touchCount == 2) {
 			      if (Input.touches[0].phase == TouchPhase.Began || Input.touches[1].phase == TouchPhase.Began) {
-			         _pinchDistance = (Input.touches[0].position.normalized - Input.touches[1].position.normalized).magnitude;
+			         _pinchDistance = (Input.touches[0].position - Input.touches[1].position).magnitude / Screen.height;
 			      }
 			      
 			      if (Input.touches[0].phase == TouchPhase.Moved && Input.touches[1].phase == TouchPhase.Moved) {
 			      	//dependiendo de si los deltas del touch en realidad van en la misma direccion, es decir, suman el indicador de zoom o el de panning
 			      	Vector2 dir0 = Input.touches[0].deltaPosition.normalized;
 			      	Vector2 dir1 = Input.touches[1].deltaPosition.normalized;
-			      	float dist = (Input.touches[0].position.normalized - Input.touches[1].position.normalized).magnitude;
+			      	float dist = (Input.touches[0].position - Input.touches[1].position).magnitude / Screen.height;
 			      	float dot = Vector2.Dot(dir0, dir1);
 			      	//hacemos el zoom
 			      	if (dot <= -0.8f){
