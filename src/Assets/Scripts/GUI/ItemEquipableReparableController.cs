@@ -68,10 +68,7 @@ public class ItemEquipableReparableController : MonoBehaviour
 		{
 			NGUITools.SetActive(this.widgets.btnEquipar.gameObject, !equipado);
 
-			if (this.objetoMostrado.nivel > DatosJugador.Jugador.recursos.nivel)
-			{
-				this.widgets.btnEquipar.GetComponent<UIImageButton>().isEnabled = false;
-			}
+			this.widgets.btnEquipar.GetComponent<UIImageButton>().isEnabled = !(this.objetoMostrado.nivel > DatosJugador.Jugador.recursos.nivel);
 
 			NGUITools.SetActive(widgets.BloqueoNivel, this.objetoMostrado.nivel > DatosJugador.Jugador.recursos.nivel);
 			this.widgets.lbNivelMinimoRequerido.text = I18N.GetString("nivel").ToUpper() + " " + this.objetoMostrado.nivel;
