@@ -762,7 +762,7 @@ public class GUIFinalReto : GUIEstadoBase {
 		{
 			NGUITools.SetActive(ContenedorBotonesFinal, true);
 			
-			bool gano = Retos.HistorialPartido.golesfavor > Retos.HistorialPartido.golescontra;
+			bool gano = Retos.HistorialPartido != null && Retos.HistorialPartido.golesfavor > Retos.HistorialPartido.golescontra;
 			
 			NGUITools.SetActive(BotonTwitter, gano);
     		NGUITools.SetActiveChildren(BotonFacebook, gano); 
