@@ -72,6 +72,17 @@ namespace Pruebas
 		}
 
 		[Fact]
+		public void AlProbarOtroObjetoMientrasCargaElAnteriorNoSeQuedaElSpinner()
+		{
+			using (var p = EnLaTienda())
+			{
+				p.Ejecutar("enviar StateManager/GUITienda OnObjetos\nframes 10\nenviar " + Listado + "11 OnClick\nenviar " + Listado + "12 OnClick\nframes 5");
+				Assert.DoesNotContain("StateManager/GUITiendaObjetos/PanelGUI/SpinnerEquipando", p.Ver());
+				Assert.Contains("StateManager/GUITiendaObjetos/PanelGUI/TexturaJugador", p.Ver());
+			}
+		}
+
+		[Fact]
 		public void SinEscudosSuficientesSaleElMensajeDelJuegoYNoSePide()
 		{
 			using (var p = EnLaTienda())

@@ -78,6 +78,11 @@ using System.Collections.Generic;
 
         private System.Collections.IEnumerator RutinaProbarItem()
         {
+            while (!PersonajeVestible.IsCharacterReady)
+            {
+                yield return new WaitForEndOfFrame();
+            }
+
             if (PersonajeVestible.IsCharacterReady && (_probando != null) && (_probando.objetoMostrado.GetCategoria() != EInventarioSlot.Amuleto))
             {
                 NGUITools.SetActive(SpinnerEquipando, true);
@@ -99,6 +104,8 @@ using System.Collections.Generic;
                 NGUITools.SetActive(TexturaJugador, true);
 
             }else{
+                NGUITools.SetActive(SpinnerEquipando, false);
+                NGUITools.SetActive(TexturaJugador, true);
                 yield break;
             }
         }
