@@ -189,6 +189,30 @@ namespace UnityEngine
 			Vector3 x = q * Vector3.right * s.x, y = q * Vector3.up * s.y, z = q * Vector3.forward * s.z;
 			return new Matrix4x4 { m00 = x.x, m10 = x.y, m20 = x.z, m01 = y.x, m11 = y.y, m21 = y.z, m02 = z.x, m12 = z.y, m22 = z.z, m03 = p.x, m13 = p.y, m23 = p.z, m33 = 1 };
 		}
+		// Gauss-Jordan elimination; a singular matrix gives the zero matrix
+		public Matrix4x4 inverse
+		{
+			get
+			{
+				Matrix4x4 a = this, r = identity;
+				for (int c = 0; c < 4; c++)
+				{
+					int p = c;
+					for (int i = c + 1; i < 4; i++) if (Mathf.Abs(a[i, c]) > Mathf.Abs(a[p, c])) p = i;
+					if (a[p, c] == 0) return new Matrix4x4();
+					for (int j = 0; j < 4; j++) { (a[c, j], a[p, j]) = (a[p, j], a[c, j]); (r[c, j], r[p, j]) = (r[p, j], r[c, j]); }
+					float d = a[c, c];
+					for (int j = 0; j < 4; j++) { a[c, j] /= d; r[c, j] /= d; }
+					for (int i = 0; i < 4; i++)
+					{
+						if (i == c) continue;
+						float f = a[i, c];
+						for (int j = 0; j < 4; j++) { a[i, j] -= f * a[c, j]; r[i, j] -= f * r[c, j]; }
+					}
+				}
+				return r;
+			}
+		}
 		internal static Matrix4x4 InverseTRS(Vector3 p, Quaternion q, Vector3 s)
 		{
 			Vector3 inv = new Vector3(s.x == 0 ? 0 : 1 / s.x, s.y == 0 ? 0 : 1 / s.y, s.z == 0 ? 0 : 1 / s.z);

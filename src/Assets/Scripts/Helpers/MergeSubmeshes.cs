@@ -30,7 +30,7 @@ public class MergeSubMeshes : MonoBehaviour
                 CombineInstance ci = new CombineInstance();
                 ci.mesh = filter.sharedMesh;
                 ci.subMeshIndex = i;
-                ci.transform = filter.transform.localToWorldMatrix;
+                ci.transform = Matrix4x4.TRS(root.transform.position, root.transform.rotation, Vector3.one).inverse * filter.transform.localToWorldMatrix;
                 combineInstances.Add(ci);
             }
             Destroy(filter.gameObject);
