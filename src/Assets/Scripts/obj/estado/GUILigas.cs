@@ -122,6 +122,7 @@ public class GUILigas : GUIEstadoBase
 		{
 			ColaMensajes.EncolarMensajeBasicoServer(error);
 			OnVolver();
+			return;
 		}
 
 		if (liga != null)
