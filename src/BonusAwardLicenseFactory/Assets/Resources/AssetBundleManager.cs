@@ -231,9 +231,14 @@ namespace PRINOTRA
 					_currentRequest.request = new WWW(_currentRequest.CDN + "/" + _currentRequest.file);
 				}
 				
-				while (!_currentRequest.request.isDone && string.IsNullOrEmpty(_currentRequest.request.error))
+				while (_currentRequest != null && !_currentRequest.request.isDone && string.IsNullOrEmpty(_currentRequest.request.error))
 				{
 					yield return new WaitForEndOfFrame();
+				}
+
+				if (_currentRequest == null)
+				{
+					continue;
 				}
 
 				if (!string.IsNullOrEmpty(_currentRequest.request.error))
