@@ -88,6 +88,10 @@ public class DatosJugador : MonoBehaviour {
 				intervaloEnergia = Config.ConfigActual.config.intervaloenergia - elapsed;
 				elapsed = 0;
 			}
+			else {
+				yield return new WaitForEndOfFrame ();
+				continue;
+			}
 			if (intervaloEnergia > 0 )
 			{
 				yield return new WaitForSeconds((int)intervaloEnergia);
@@ -133,8 +137,8 @@ public class DatosJugador : MonoBehaviour {
 			{
 				if (puntos > 0) { nuevas.tecnica++; puntos--; }
 				if (puntos > 0) { nuevas.velocidad++; puntos--; }
-				if (puntos > 0 && energia < Config.ConfigActual.config.maxenergia) { nuevas.moral++; puntos--;} 
-				if (puntos > 0) { nuevas.energia++; puntos--;}
+				if (puntos > 0) { nuevas.moral++; puntos--;} 
+				if (puntos > 0 && energia < Config.ConfigActual.config.maxenergia) { nuevas.energia++; puntos--;}
 			}
 			break;
 		case EJugadorPosiciones.DefensaLateralDerecho:
@@ -794,6 +798,7 @@ public class DatosJugador : MonoBehaviour {
 	public static void RecogerObjetoFabricado(ref Receta receta) {
 		DatosJugador djugador = DatosJugador.ObtenerDatosJugador ();
 		djugador.RecetaRecogiendose = receta;
+		djugador.acelerando = false;
 		// Mandar el mensaje de recoger :)
 		djugador.StartCoroutine(UtilidadesRedCrafting.RecogerObjetoFabricado(receta.idReceta,djugador.GetFabricacionObjetoFinalizada)); 
 		djugador.PeticionesPendientes++;

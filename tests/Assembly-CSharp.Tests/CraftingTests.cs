@@ -72,6 +72,20 @@ namespace Pruebas
 		}
 
 		[Fact]
+		public void SiNoSeTerminaConEscudosRecogerLuegoOtroObjetoNoLosCobra()
+		{
+			using (var p = new Partida(Partida.Respuestas(("crafting/setTerminarObjeto", "{ \"estado\": 0, \"error\": { \"codigo\": 2, \"titulo\": \"ERROR\", \"mensaje\": \"No se pudo terminar\" } }"))))
+			{
+				p.Ejecutar(Objetos + "enviar " + O + "003 OnTerminarYa\nframes 5\n" + Aceptar);
+				Assert.Contains(Mensaje + "lbMensaje \"No se pudo terminar\"", p.Ver());
+				int escudos = DatosJugador.Jugador.recursos.escudos;
+				p.Ejecutar(Aceptar + "\nenviar " + O + "004 OnTerminarYa\nframes 10");
+				Assert.Equal("15", p.Peticion("crafting", "setRecogerObjeto")["idreceta"]);
+				Assert.Equal(escudos, DatosJugador.Jugador.recursos.escudos);
+			}
+		}
+
+		[Fact]
 		public void SinLosMaterialesSaleElMensajeDelJuegoYAlAceptarSeCompranConEscudosYSeFabrica()
 		{
 			using (var p = new Partida())

@@ -128,6 +128,21 @@ namespace Pruebas
 		}
 
 		[Fact]
+		public void UnCentrocampistaConLaEnergiaAlMaximoRepartePuntosSinSubirla()
+		{
+			var login = JObject.Parse(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "respuestas/registro/setLogin.json")));
+			login["datos"]["status"]["cuenta"]["idposicion"] = 8;
+			login["datos"]["datosiniciales"]["habilidades"]["energia"] = 100;
+			login["datos"]["datosiniciales"]["habilidades"]["hpuntos"] = 4;
+			using (var p = EnHome(Principal + "OnJugador", Partida.Respuestas(("registro/setLogin", login.ToString()))))
+			{
+				p.Ejecutar("enviar StateManager/GUIJugador/PanelGUI/Habilidades OnAsignar\nenviar StateManager/GUIJugador/PanelGUI/Habilidades Aceptar\nframes 5");
+				// centrocampista: técnica, velocidad, moral y energía hasta su máximo
+				Assert.StartsWith("{\"ataque\":0,\"defensa\":0,\"moral\":1,\"tecnica\":2,\"energia\":0,\"velocidad\":1,", p.Peticion("skills", "setPuntos")["puntos"]);
+			}
+		}
+
+		[Fact]
 		public void LasFotosSeGuardanEnElAlbumYSeBorran()
 		{
 			using (var p = EnHome(Principal + "OnPhotos"))
