@@ -333,7 +333,7 @@ public class GUIRetos : GUIEstadoBase
         if (mostrar)
         {
             int nivel = 1;
-            if (Config.Cuenta != null)
+            if (Config.Cuenta != null && Config.Cuenta.equipoactual != null)
                 nivel = Config.Cuenta.equipoactual.niveldivision;
 
             nivel = nivel < 1 ? 1 : nivel > MAX_ESTADIO ? MAX_ESTADIO : nivel;

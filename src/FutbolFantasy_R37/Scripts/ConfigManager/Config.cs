@@ -553,7 +553,7 @@ public class Config
     {
         get
         {
-            if (ConfigActual != null) 
+            if (ConfigActual != null && ConfigActual.cuenta != null && ConfigActual.cuenta.equipoactual != null) 
             {
                 switch (ConfigActual.cuenta.equipoactual.niveldivision) {
                     case 1: return 3;
