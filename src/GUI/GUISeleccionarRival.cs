@@ -413,6 +413,8 @@ public class GUISeleccionarRival : GUIEstadoBase
         }
         else
         {
+            NGUITools.SetActive(SpinnerCargandoRival, false);
+            CamaraJugador2.enabled = true;
             ColaMensajes.EncolarMensajeBasicoServer(error);
         }
     }

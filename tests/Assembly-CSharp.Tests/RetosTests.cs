@@ -75,6 +75,18 @@ namespace Pruebas
 		}
 
 		[Fact]
+		public void SiFallanLosDetallesDelRivalSeAvisaYSeQuitaElSpinner()
+		{
+			using (var p = Retos(Partida.Respuestas(("retos/getRival", "{ \"estado\": 0, \"error\": { \"codigo\": 3, \"titulo\": \"ERROR\", \"mensaje\": \"Rival no disponible\" } }"))))
+			{
+				p.Ejecutar("enviar StateManager/GUIRetos GoRetos\nframes 5\nenviar StateManager/GUISeleccionarRival GoSelectRival\nframes 10\nenviar StateManager/GUIMenuRival SelectRival2\nframes 40");
+				string ver = p.Ver();
+				Assert.Contains("MensajeBasico/widgetsMensajes/lbMensaje \"Rival no disponible\"", ver);
+				Assert.DoesNotContain("StateManager/GUISeleccionarRival/SpinnerCargandoRival", ver);
+			}
+		}
+
+		[Fact]
 		public void LosTorneosSeListanSeRecogeElPremioDelAcabadoYSeJuegaElEnMarcha()
 		{
 			using (var p = Retos())
