@@ -63,7 +63,7 @@ public class UIPanelPageController : MonoBehaviour
 
         foreach (UIPanelPageElement elemento in Grid.transform.GetComponentsInChildren<UIPanelPageElement>(true))
         {
-            if (elemento.PageNumber != page) continue;
+            if (!elemento.gameObject.activeSelf || elemento.PageNumber != page) continue;
 
             Vector3 posicion = elemento.transform.localPosition;
             _destino = new Vector3(_origen.x - posicion.x, _origen.y - posicion.y, _origen.z);
