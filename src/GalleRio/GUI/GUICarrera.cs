@@ -352,6 +352,8 @@ public class GUICarrera : GUIEstadoBase {
 			Vector2 tempLimites  = (paisEnZoom!=null) ? LimitesZoom : Limites;
 			target3dPos.x = Mathf.Min(Mathf.Max(target3dPos.x, -tempLimites.x), tempLimites.x);
 			target3dPos.z = Mathf.Min(Mathf.Max(target3dPos.z, -tempLimites.y), tempLimites.y);
+			
+			this._scroll = Vector2.zero;
 		}
 		
 		//mover a nueva posiciï¿½n objetivo
@@ -378,7 +380,7 @@ public class GUICarrera : GUIEstadoBase {
 		
 		//Calculamos el centro del pais
 		//Calculamos la distancia
-		var rEye = AnclaCamaraCerca.TransformPoint(new Vector3(0,0,1));
+		var rEye = AnclaCamaraCerca.TransformDirection(new Vector3(0,0,1));
 		
 		var center = pais.coordenadas.CoordenadasToPosition();
 		
