@@ -205,6 +205,26 @@ namespace Pruebas
 		}
 
 		[Fact]
+		public void SiElServidorNoCierraLaRondaDeCopaLaLigaNoAvanzaYSiLaCierraVuelveLaLiga()
+		{
+			string copa = "{ 'rondaactual': 2, 'rondastotales': 2, 'partidos': [ [ { 'id1': 1, 'id2': 3, 'r1': 0, 'r2': 2 }, { 'id1': 5, 'id2': 6, 'r1': 2, 'r2': 1 } ],"
+				+ " [ { 'id1': 3, 'id2': 5, 'r1': 3, 'r2': 1 } ] ], 'premios': [] }";
+			string r = ConLiga(l => { l["tocacopa"] = true; l["copa"] = JObject.Parse(copa); });
+			string ronda = Path.Combine(r, "copa/confirmarVisionRondaProcesada.json");
+			File.WriteAllText(ronda, "{ \"estado\": 0, \"error\": { \"codigo\": 4, \"titulo\": \"ERROR\", \"mensaje\": \"Ronda no procesada\" } }");
+			using (var p = Entrar(r))
+			{
+				p.Ejecutar("enviar StateManager/GUILigas OnCambiarPanel 1\nframes 3\nenviar StateManager/GUILigas OnJugar\nframes 10");
+				Assert.Contains(p.Peticiones, x => x["task"] == "confirmarVisionRondaProcesada");
+				Assert.Contains("StateManager/GUILigas/lbNombreLiga \"Copa Ribera\"", p.Ver());
+				// acabada la copa el servidor no manda más partidos
+				File.WriteAllText(ronda, "{ \"estado\": 0, \"error\": null, \"datos\": { \"resultados\": {}, \"equiposactualizados\": [], \"ofertas\": [] } }");
+				p.Ejecutar("enviar StateManager/GUILigas OnJugar\nframes 10");
+				Assert.Contains("StateManager/GUILigas/lbNombreLiga \"Liga Ribera\"", p.Ver());
+			}
+		}
+
+		[Fact]
 		public void LaOfertaPremiumDeFinDeTemporadaCuestaEscudosYLlevaALaNuevaTemporada()
 		{
 			using (var p = Entrar(ConLiga(l => l["ofertaspendientes"] = JArray.Parse("[" + Oferta + "]"))))

@@ -210,6 +210,11 @@ public class WidgetsCopaRondas : PanelLiga
     
     private void CompletarRonda(ErrorRedBase error, Liga.DatosAvanceJornada datosJornada)
     {
+        if (!error.isOK)
+        {
+            Controlador.OnReconfigurarForzado();
+            return;
+        }
         if (!ligaActual.CopaAcabada && ligaActual.copa.partidos[ligaActual.copa.rondaactual].Find(obj => obj.mio) != null)
         {
             DatosJugador.Jugador.liga.AvanzarJornada(Retos.HistorialPartido.golesfavor, Retos.HistorialPartido.golescontra, datosJornada);
