@@ -257,7 +257,10 @@ public class MultiPageController : MonoBehaviour {
 			}
 
 			if(needMarkerUpdate)
+			{
+				CurrentPage = _currentPage;
 				UpdateMarkers();
+			}
 		}
 	}
 
