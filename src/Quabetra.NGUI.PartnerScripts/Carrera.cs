@@ -105,6 +105,7 @@ public class Carrera
             {
                 DatosPaisCarrera siguiente = p.carrera.GetSiguientePais(p);
                 if (!p.pagadosiguiente
+                    && p.ciudades != null
                     && p.ciudades.Find(obj => !obj.IsCompletada()) != null
                     && (siguiente == null || !siguiente.IsEmpezado()))
                 {
@@ -115,7 +116,10 @@ public class Carrera
         }
 
         if (encontrada == null)
-            encontrada = paises[paises.Count - 1].ciudades[paises[paises.Count - 1].ciudades.Count - 1];
+        {
+            DatosPaisCarrera ultimo = paises.FindLast(obj => obj.ciudades != null && obj.ciudades.Count > 0);
+            encontrada = ultimo.ciudades[ultimo.ciudades.Count - 1];
+        }
 
         return encontrada;
     }

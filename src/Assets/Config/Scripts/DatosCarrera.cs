@@ -100,7 +100,7 @@ public class DatosPaisCarrera {
 
 			DatosPaisCarrera pais = carrera.GetSiguientePais(this);
 
-			if (pais.ciudades.Count > 0) {
+			if (pais.ciudades != null && pais.ciudades.Count > 0) {
 
 				return pais.ciudades[0];
 			} 
