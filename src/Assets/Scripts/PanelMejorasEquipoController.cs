@@ -19,7 +19,7 @@ public class PanelMejorasEquipoController : MonoBehaviour {
         if (EsJugador) {
             inc = Config.Cuenta.equipoactual.bonusequipo;
         } else {
-            inc = Retos.DetallesRival.bonusequipo;
+            inc = Retos.DetallesRival != null ? Retos.DetallesRival.bonusequipo : null;
         }
 
         if (inc == null) {
@@ -49,7 +49,7 @@ public class PanelMejorasEquipoController : MonoBehaviour {
         if (this.resumenHabilidades != null) {
             if (this.EsJugador == true) {
                 this.resumenHabilidades.Actualizar();
-            } else {
+            } else if (Retos.DetallesRival != null) {
                 this.resumenHabilidades.Actualizar(Retos.DetallesRival.habilidades, Retos.DetallesRival.equipacion, Retos.DetallesRival.bonusequipo);
             }
         }

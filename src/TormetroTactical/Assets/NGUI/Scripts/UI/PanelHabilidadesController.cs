@@ -107,7 +107,7 @@ public class PanelHabilidadesController : MonoBehaviour
 			{
 				resumenHabilidades.Actualizar();
 			}
-			else
+			else if (Retos.DetallesRival != null)
 			{
 				resumenHabilidades.Actualizar(Retos.DetallesRival.habilidades, Retos.DetallesRival.equipacion, Retos.DetallesRival.bonusequipo);
 			}
