@@ -62,7 +62,8 @@ public class GUIMensajeObtencion : GUIPanelesFront {
 	        else
 		        widgets.lbMensaje.text = mensaje.mensaje;
 
-	        widgets.widgetsRecompensas.Configurar(0, mensaje.itemRecibido.precio, 0, null, null);
+	        if (mensaje.itemRecibido != null)
+		        widgets.widgetsRecompensas.Configurar(0, mensaje.itemRecibido.precio, 0, null, null);
 
 	        if (mensaje.itemRecibido != null && mensaje.itemRecibido.imagen != null) {
 		        widgets.spIconoItem.LoadTexture(Config.CDN, mensaje.itemRecibido.imagen);
