@@ -71,13 +71,14 @@ public class PanelesFullscreen : MonoBehaviour {
 
     public void MostrarMensaje(MensajeGUI mensaje) {
         if (mensaje != null) {
-            _mostrandoMensaje = true;
-            GUIPanelesFront panelSolicitado = this.dcPanelesFront[mensaje.tipoPanelNecesario];
+            GUIPanelesFront panelSolicitado;
+            this.dcPanelesFront.TryGetValue(mensaje.tipoPanelNecesario, out panelSolicitado);
             if (panelSolicitado == null) {
                 PRINOTRADebug.LogError("PanelesFullscreen: No tenemos panel para un mensaje de tipo" + mensaje.tipoPanelNecesario.ToString());
                 return;
             }
 
+            _mostrandoMensaje = true;
             panelSolicitado.OnActivar(mensaje);
         } else {
             Debug.LogError("PanelesFullScreen:MostrarMensaje: He recibido un mensaje null");
