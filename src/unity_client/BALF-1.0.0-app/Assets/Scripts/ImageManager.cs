@@ -151,6 +151,10 @@ public class ImageManager : MonoBehaviour
 						{
 							// The request is done, the image is cached, the callback is valid, let's call THE callback
 							// SUCESSS CASE, is cached!, we leave the code simplified
+							if (entry.texture == null)
+							{
+								entry.texture = LoadImage (_currentRequest.image, _currentRequest.version, true);
+							}
 							entry.refcount++;
 							
 							_currentRequest.callback (RequestStatus.DONE_CACHED,entry.texture);
@@ -195,7 +199,7 @@ public class ImageManager : MonoBehaviour
 					{
 						PRINOTRADebug.LogError("Connection lost!. Please check your network settings");
 					}
-					yield break;
+					break;
 				}
 			}		
 
@@ -206,7 +210,10 @@ public class ImageManager : MonoBehaviour
 				{
 					_currentRequest.callback(RequestStatus.NOT_REACHABLE,null);
 				}
-				_currentRequest.request.Dispose (); // Avoid memory leak
+				if (_currentRequest.request != null)
+				{
+					_currentRequest.request.Dispose (); // Avoid memory leak
+				}
 				_currentRequest = null;
 				continue;
 			}
