@@ -28,7 +28,10 @@ public abstract class MonoSingleton<T> : MonoBehaviour where T : MonoSingleton<T
 					}
 				}
 				
-				m_Instance.Init();
+				else
+				{
+					m_Instance.Init();
+				}
 			}
 			
 			return m_Instance;
