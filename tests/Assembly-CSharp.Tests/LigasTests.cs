@@ -192,11 +192,14 @@ namespace Pruebas
 			}
 		}
 
+		// una copa de dos rondas acabada, con el jugador (equipo 1) eliminado en semifinales
+		const string SemifinalPerdida = "{ 'rondaactual': 2, 'rondastotales': 2, 'partidos': [ [ { 'id1': 1, 'id2': 3, 'r1': 0, 'r2': 2 }, { 'id1': 5, 'id2': 6, 'r1': 2, 'r2': 1 } ],"
+			+ " [ { 'id1': 3, 'id2': 5, 'r1': 3, 'r2': 1 } ] ], ";
+
 		[Fact]
 		public void EliminadoEnSemifinalesQuedaCuartoDeCopa()
 		{
-			string copa = "{ 'rondaactual': 2, 'rondastotales': 2, 'partidos': [ [ { 'id1': 1, 'id2': 3, 'r1': 0, 'r2': 2 }, { 'id1': 5, 'id2': 6, 'r1': 2, 'r2': 1 } ],"
-				+ " [ { 'id1': 3, 'id2': 5, 'r1': 3, 'r2': 1 } ] ], 'premios': [ { 'posmin': 1, 'posmax': 1, 'escudos': 10, 'creditos': 2000 } ] }";
+			string copa = SemifinalPerdida + "'premios': [ { 'posmin': 1, 'posmax': 1, 'escudos': 10, 'creditos': 2000 } ] }";
 			using (var p = Entrar(ConLiga(l => { l["tocacopa"] = true; l["premiospendientes"] = true; l["copa"] = JObject.Parse(copa); })))
 			{
 				p.Ejecutar("enviar StateManager/GUILigas OnCambiarPanel 1\nframes 3\nenviar StateManager/GUILigas OnJugar\nframes 3");
@@ -207,8 +210,7 @@ namespace Pruebas
 		[Fact]
 		public void SiElServidorNoCierraLaRondaDeCopaLaLigaNoAvanzaYSiLaCierraVuelveLaLiga()
 		{
-			string copa = "{ 'rondaactual': 2, 'rondastotales': 2, 'partidos': [ [ { 'id1': 1, 'id2': 3, 'r1': 0, 'r2': 2 }, { 'id1': 5, 'id2': 6, 'r1': 2, 'r2': 1 } ],"
-				+ " [ { 'id1': 3, 'id2': 5, 'r1': 3, 'r2': 1 } ] ], 'premios': [] }";
+			string copa = SemifinalPerdida + "'premios': [] }";
 			string r = ConLiga(l => { l["tocacopa"] = true; l["copa"] = JObject.Parse(copa); });
 			string ronda = Path.Combine(r, "copa/confirmarVisionRondaProcesada.json");
 			File.WriteAllText(ronda, "{ \"estado\": 0, \"error\": { \"codigo\": 4, \"titulo\": \"ERROR\", \"mensaje\": \"Ronda no procesada\" } }");
