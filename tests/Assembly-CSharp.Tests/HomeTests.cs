@@ -73,6 +73,26 @@ namespace Pruebas
 		}
 
 		[Fact]
+		public void ElBonusYLasNoticiasQueTraeElLoginSeMuestranSinLaCargaEncima()
+		{
+			string login = File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "respuestas/registro/setLogin.json"))
+				.Replace("\"premios\": []", "\"premios\": [ { \"nombre\": \"100 créditos\", \"dinero\": 100 }, { \"nombre\": \"1 escudo\", \"escudos\": 1, \"obtenidohoy\": true } ]")
+				.Replace("\"listado\": []", "\"listado\": [ { \"idnoticia\": 1, \"titulo\": \"Empieza la liga\" }, { \"idnoticia\": 2, \"titulo\": \"Síguenos\" } ]");
+			using (var p = new Partida(Partida.Respuestas(("registro/setLogin", login))))
+			{
+				p.Ejecutar(Login);
+				Assert.Contains("GUIDailyBonus/Panel/Dia1 \"100 créditos\"", p.Ver());
+				Assert.DoesNotContain("pnLoading", p.Ver());
+				// con NoticiasIniciales la ventana muestra las noticias que trajo el login, sin pedirlas
+				p.Objeto("StateManager/GUINews").GetComponent<GUINews>().NoticiasIniciales = true;
+				p.Ejecutar("enviar StateManager/GUIDailyBonus OnCerrar\nframes 10");
+				Assert.Contains("GUINews/PanelGUI/Noticia1/Titulo \"Empieza la liga\"", p.Ver());
+				Assert.DoesNotContain(p.Peticiones, x => x["task"] == "getNoticias");
+				Assert.DoesNotContain("pnLoading", p.Ver());
+			}
+		}
+
+		[Fact]
 		public void LasNoticiasSeListanYUnaLlevaASuSeccion()
 		{
 			using (var p = new Partida())

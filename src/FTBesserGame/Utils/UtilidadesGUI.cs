@@ -91,11 +91,11 @@ public class UtilidadesGUI {
     }
 	
 	public static void AlineaArriba( GUIStyle style, DibujaCallback cb ) {
-		AlineaVertical( style, null, null, cb );
+		AlineaVertical( style, cb, null, null );
     }
 	
 	public static void AlineaAbaj( GUIStyle style, DibujaCallback cb ) {
-		AlineaVertical( style, cb, null, null );
+		AlineaVertical( style, null, null, cb );
     }
 	
 	public static void AlineaCentroVertical( GUIStyle style, DibujaCallback cb ) {

@@ -122,13 +122,13 @@ public class GUIDailyBonus : GUIEstadoBase
 	public override void BeginState ()
 	{
 		base.BeginState ();
+		pnFullScreen.MostrarLoading(true);
 		if (DatosJugador.Jugador.PrimerDailyBonus!=null){
 			CargarDatos(new ErrorRedBase(),DatosJugador.Jugador.PrimerDailyBonus);
 			DatosJugador.Jugador.PrimerDailyBonus=null;
 		}else{
 			StartCoroutine(GetDailyBonus(CargarDatos));
 		}
-		pnFullScreen.MostrarLoading(true);
 	}
 
 

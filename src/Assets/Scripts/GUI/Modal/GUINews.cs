@@ -20,6 +20,7 @@ public class GUINews : GUIEstadoBase
 		{
 				base.BeginState ();
 				ConfigurarComponentes ();
+				pnFullScreen.MostrarLoading (true);
 				
 				if(NoticiasIniciales)
 				{
@@ -29,7 +30,6 @@ public class GUINews : GUIEstadoBase
 				{
 					StartCoroutine (UtilidadesRedNews.GetListaNoticias (CargarNoticias));
 				}			
-				pnFullScreen.MostrarLoading (true);
 		}
 		
 		public override void EndState ()
